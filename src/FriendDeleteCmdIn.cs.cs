@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Server notice that a friend was removed.
+/// </summary>
+public class FriendDeleteCmdIn : DataClass
+{
+	public string userId;
+}

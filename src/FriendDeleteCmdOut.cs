@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Asks to remove the given user from the friend list.
+/// </summary>
+public class FriendDeleteCmdOut : DataClass
+{
+	public string userId;
+
+	public FriendDeleteCmdOut( string userId ) 
+	{
+		command = 3007;
+		this.userId = userId;
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Sends a friend request to the given user.
+/// </summary>
+public class FriendRequestCmdOut : DataClass
+{
+	public string userId;
+	
+	public FriendRequestCmdOut ( string userId )
+	{
+		command = 3006;
+		this.userId = userId;
+	}
+}

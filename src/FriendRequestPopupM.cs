@@ -1,0 +1,14 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Phone variant that pins only the background to the UI root.
+	/// </summary>
+	public class FriendRequestPopupM : FriendRequestPopup
+	{
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetBackgroundAnchorAsRoot("Background");
+        }
+	}

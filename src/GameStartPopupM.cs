@@ -1,0 +1,13 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Phone variant that pins only the background to the UI root.
+	/// </summary>
+	public class GameStartPopupM : GameStartPopup
+	{
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetBackgroundAnchorAsRoot("Background");
+        }
+	}

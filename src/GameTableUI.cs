@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class GameTableUI : MonoBase
+{
+	private string[] assetNames = new string[]{"TableFrame","TableHoleDeep0","TableHoleDeep1","TableHoleDeep2","TableHoleDeep3","TableHoleDeep4","TableHoleDeep5","TablePlane"};
+	
+	protected void Awake () {
+		foreach(string name in assetNames) {
+			SpriteRenderer sprite = transform.FindChild(name).GetComponent<SpriteRenderer>();
+			// Each child must exist with a SpriteRenderer and a matching sprites/<name>@2x asset,
+			// otherwise this throws or sets a null sprite.
+			string newPath = "sprites/"+sprite.sprite.name+"@2x";
+			Sprite newSprite = Resources.Load<Sprite>(newPath);
+			sprite.sprite = newSprite;
+		}
+	}
+}

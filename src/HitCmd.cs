@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Shot command sent with the turn it belongs to.
+/// </summary>
+public class HitCmd : DataClass
+{
+	public int turnId;
+	public Vector3 position;
+
+	public HitCmd ()
+	{
+		command = 5001; 
+	}
+	
+	/// <summary>
+	/// The y component is forced to 0 so the position stays on the table plane.
+	/// </summary>
+	public HitCmd ( int turnId = -1, Vector3 position = default(Vector3) ) 
+	{
+		command = 5001; 
+		
+		this.turnId = turnId;
+		
+		position.y = 0;
+		
+		this.position = position;
+	}
+}

@@ -1,0 +1,9 @@
+using WELNEDEX.Carrot;
+using UnityEngine;
+
+	/// <summary>
+	/// Web variant with the base layout.
+	/// </summary>
+	public class InfoPopupW : InfoPopup
+	{
+	}

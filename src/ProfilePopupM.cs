@@ -1,0 +1,15 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Phone variant that pins the background and back button to the UI root.
+	/// </summary>
+	public class ProfilePopupM : ProfilePopup
+	{
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetBackgroundAnchorAsRoot("Background");
+            SetBackButtonAnchorAsRoot("BackButton");
+        }
+    }

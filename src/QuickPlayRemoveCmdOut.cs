@@ -1,0 +1,13 @@
+using UnityEngine;
+using JsonFx.Json;
+
+/// <summary>
+/// Leaves the quick-play queue.
+/// </summary>
+public class QuickPlayRemoveCmdOut : DataClass 
+{
+	public QuickPlayRemoveCmdOut ()
+	{
+		command = 1004;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Phone variant that pins the background and back button to the UI root.
+	/// </summary>
+	public class ReportPopupM : ReportPopup
+	{
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetBackgroundAnchorAsRoot("Background");
+            SetBackButtonAnchorAsRoot("BackButton");
+        }
+	}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Web variant with the base layout.
+	/// </summary>
+	public class ReportPopupW : ReportPopup
+	{
+	}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Settings acknowledgement. It carries no fields.
+/// </summary>
+public class SettingsCmdIn : DataClass 
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Variant with no behaviour of its own.
+/// </summary>
+public class SettingsPopupW : SettingsPopup
+{
+}

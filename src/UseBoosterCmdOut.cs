@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Spends a booster.
+/// </summary>
+public class UseBoosterCmdOut : DataClass 
+{
+	public BoosterType boosterId;
+	
+	public UseBoosterCmdOut ( BoosterType boosterId )
+	{
+		command = 8002;
+		this.boosterId = boosterId;
+	}
+}

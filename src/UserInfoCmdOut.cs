@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Requests a profile by id.
+/// </summary>
+public class UserInfoCmdOut : DataClass 
+{
+	public string userId;
+	
+	public UserInfoCmdOut ( string userId )
+	{
+		command = 1100;
+		this.userId = userId;
+	}
+}
