@@ -61,7 +61,7 @@ public class BIManager
 	public static void sendKontagentMobileLogin(bool isGuest)
 	{
 		// Invalid users send no login event. userId must parse as a long.
-		if (DataManager.instance.myUserData.userType == UserType.INVALID)
+		if (DataManager.instance.myUserData.userType == (int)UserType.INVALID)
 			return;
 		
 		var dict = getDeviceInfo();

@@ -91,7 +91,7 @@ public class BallScript : BallBase
 		}
 		// Frames are counted and replayed only while the table is playing, so sender and receiver
 		// advance together.
-		if(Table.playPhase != TablePlayPhase.NOT_PLAYING) {
+		if(Table.playPhase != PlayPhase.NOT_PLAYING) {
 			
 			if(movements.Count > 0) {
 				MovementData mov = movements.Get(0);

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using network;
 using JsonFx.Json;
 using Facebook;
-using Prime31.ZestKit;
 using System;
 
 public class DataManager : MonoBase
@@ -349,7 +347,7 @@ public class DataManager : MonoBase
             if (purchaseData.url == url)
             {
                 DisplayManager.instance.ShowPaymentPopup(purchaseData.title, PaymentPopup.TYPE_CHIP);
-                if (myUserData.userType == UserType.FACEBOOK)
+                if (myUserData.userType == (int)UserType.FACEBOOK)
                 {
                     BIManager.sendKontagentSocPurchase(purchaseData.url, purchaseData.price.ToString(), purchaseData.currency.ToString());
                 }

@@ -85,7 +85,7 @@ public class Game : EventDispatcher
 		get {
 			// True only in non-friend BLACK_HOLE rooms when no pocket is chosen yet and the
 			// current player has only the black ball left.
-			return (!isFriendChallenge) && DisplayManager.instance.lobby.currentRoomData.rules == RuleType.BLACK_HOLE && table.selectedPocketId < 0 && game.isOnlyBlackBallRemained();
+			return (!isFriendChallenge) && DisplayManager.instance.lobby.currentRoomData.rules == (int)RuleType.BLACK_HOLE && table.selectedPocketId < 0 && game.isOnlyBlackBallRemained();
 		}
 	}
 	

@@ -1,4 +1,3 @@
-using WELNEDEX.Carrot;
 using UnityEngine;
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using Carrot;
 using UnityEngine;
 
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Serialization;
 
 /// <summary>
 /// Collects log lines from any thread and moves them into a history of the newest 200 on the main

@@ -1,5 +1,3 @@
-using Carrot;
-using hoDeclarations;
 using UnityEngine;
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using Carrot;
 using System;
 using System.Collections;
 using System.Text.RegularExpressions;

@@ -36,6 +36,22 @@ public class SimulationStepHelper : MonoBase
 		}
 	}
 	
+	/// <summary>
+	/// Lists the simulator balls in a band along the shot, wider for a harder shot.
+	/// </summary>
+	public void startHit(WhiteBallHitData hit)
+	{
+		colliderBalls = new List<BallScriptSimulator>();
+		Vector3 origin = simulatorTable.Balls[0].transform.position;
+		float radius = Mathf.Lerp(minRadius, maxRadius, hit.magnitude);
+		foreach (RaycastHit hitInfo in Physics.SphereCastAll(new Ray(origin, hit.direction), radius, Mathf.Infinity, layerMask))
+		{
+			BallScriptSimulator ball = hitInfo.collider.GetComponent<BallScriptSimulator>();
+			if (ball != null)
+				colliderBalls.Add(ball);
+		}
+	}
+
 	public void StopHelping()
 	{
 		colliderBalls = null;

@@ -1,13 +1,13 @@
 using UnityEngine;
 
-public class VectorUtil
+public static class VectorUtil
 {
   /// <summary>
   /// float.MaxValue means "leave unchanged", so that value itself can never be set. The parameter
   /// order is y, x, z, so named arguments are clearer.
   /// </summary>
   public static Vector3 set (
-    Vector3 vector,
+    this Vector3 vector,
     float y = float.MaxValue,
     float x = float.MaxValue,
     float z = float.MaxValue)
@@ -26,7 +26,7 @@ public class VectorUtil
   }
   
   public static Vector3 add (
-    Vector3 vector,
+    this Vector3 vector,
     float y = float.MaxValue,
     float x = float.MaxValue,
     float z = float.MaxValue)
@@ -95,7 +95,7 @@ public class VectorUtil
     return angle;
   }
   
-  public static Vector3 rotateAround (Vector3 point, Vector3 pivot, float angle)
+  public static Vector3 rotateAround (this Vector3 point, Vector3 pivot, float angle)
   {
     // Rotates around the Y axis by angle degrees.
     Quaternion rotateBy = Quaternion.Euler (0, angle, 0);

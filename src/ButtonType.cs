@@ -1,0 +1,7 @@
+public enum ButtonType
+{
+	OK,
+	YES,
+	NO,
+	YES_NO
+}

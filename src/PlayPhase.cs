@@ -1,0 +1,5 @@
+public enum PlayPhase
+{
+	NOT_PLAYING = 0,
+	PLAYING = 1
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Mobile variant of the table screen.
+/// </summary>
+public class TableUIM : TableUI
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Web variant of the table screen.
+/// </summary>
+public class TableUIW : TableUI
+{
+}

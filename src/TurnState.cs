@@ -1,0 +1,9 @@
+public enum TurnState
+{
+	INITIAL = 0,
+	WAITING_HIT = 1,
+	PLAYING = 2,
+	GAME_ANIMATION = 3,
+	WAITING_ANIMATION = 4,
+	WAITING_END = 5
+}
