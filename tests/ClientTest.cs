@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Server;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the real client as the Player starts it, against the server stand-in run in this process.
+/// </summary>
+public abstract class ClientTest : IDisposable
+{
+	protected PoolServer server;
+	protected int tcpPort, httpPort;
+	protected string dataDir = Path.Combine(Path.GetTempPath(), "client-test-" + Guid.NewGuid().ToString("N"));
+
+	protected ClientTest(bool startServer = true)
+	{
+		ConnectionManager.showDisconnectPopup = ConnectionManager.isWelcomViewEnable = ConnectionManager.isFacebookCallEnable = false;
+		Game.isOfflineGame = false;
+		FB.Logout();
+		FB.Profile = null;
+		tcpPort = FreePort();
+		httpPort = FreePort();
+		if (startServer)
+			StartServer();
+		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+	}
+
+	protected void StartServer()
+	{
+		server = new PoolServer(tcpPort, httpPort);
+		server.Start();
+	}
+
+	public static int FreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	protected static bool Active(string path)
+	{
+		return GameObject.Find(path) != null;
+	}
+
+	protected static void Until(Func<bool> condition, float seconds = 10)
+	{
+		Assert.True(Host.RunUntil(condition, seconds), "condition not met in time; screen:\n" + Host.Screen());
+	}
+
+	protected static string Label(string path)
+	{
+		return GameObject.Find(path).GetComponent<UILabel>().text;
+	}
+
+	protected const string Welcome = "UI Root/MobileViews/WelcomeView";
+	protected const string Lobby = "UI Root/LobbyM";
+
+	protected void LoginAsGuest()
+	{
+		Until(() => Active(Welcome + "/GuestButton"));
+		Host.Click(Welcome + "/GuestButton");
+		Until(() => Active(Lobby) && DataManager.instance.myUserData != null);
+	}
+
+	protected User ServerUser(string id)
+	{
+		lock (server.Sync)
+			return server.Users[id];
+	}
+
+	public virtual void Dispose()
+	{
+		Host.Quit();
+		server?.Stop();
+		Thread.Sleep(100);
+		Assert.Empty(Host.Exceptions);
+	}
+}
