@@ -80,6 +80,7 @@ public abstract class ClientTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		Thread.Sleep(200);
 		Host.Quit();
 		server?.Stop();
 		Thread.Sleep(100);

@@ -17,6 +17,12 @@ namespace UnityEngine
 		// When true, RunUntil keeps game time from running ahead of real time (network replies and timers agree).
 		public static bool Paced = true;
 
+		static Host()
+		{
+			// As in the Unity player, an exception a script's own thread leaves unhandled is logged, not fatal.
+			System.Runtime.ExceptionServices.ExceptionHandling.SetUnhandledExceptionHandler(e => { Fail(e, null, "a thread"); return true; });
+		}
+
 		public static void Init(string persistentDataPath)
 		{
 			Runtime.Reset();
@@ -119,7 +125,7 @@ namespace UnityEngine
 
 		internal static void Fail(Exception e, Component c, string message)
 		{
-			Exceptions.Add(e);
+			lock (Exceptions) Exceptions.Add(e);
 			Console.WriteLine("Exception in " + (c == null ? "" : c.GetType().Name + ".") + message + ": " + e);
 		}
 	}
