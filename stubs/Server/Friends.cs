@@ -57,6 +57,7 @@ namespace Server
 			if (requester == null) return;
 			if (result) { u.friends.Add(requesterId); requester.friends.Add(u.id); }
 			Send(requester, 3008, "friendRespond", new JsonObject { ["userId"] = u.id, ["user"] = FriendJson(u, requester), ["result"] = result });
+			if (result) Send(u, 3008, "friendRespond", new JsonObject { ["userId"] = requesterId, ["user"] = FriendJson(requester, u), ["result"] = true }); // the accepter's list shows the new friend too
 		}
 
 		void FriendDelete(User u, string targetId)
