@@ -158,7 +158,7 @@ public class Log : MonoBehaviour
 				logList.RemoveRange(0, logList.Count - 200);
 			}
 
-			tempLogQueue = new List<string>();
+			tempLogQueue.Clear();
 		}
 	}
 
