@@ -85,7 +85,12 @@ public class Program
 						Host.SetMouse(x, y, down);
 						break;
 					}
-				case "key": Host.KeyDown(rest); Host.KeyUp(rest); break;
+				case "key":
+					{
+						string key = Next(ref rest);
+						if (key == "down") Host.KeyDown(rest); else if (key == "up") Host.KeyUp(rest); else { Host.KeyDown(key); Host.KeyUp(key); }
+						break;
+					}
 				case "wait": return double.Parse(rest, CultureInfo.InvariantCulture);
 				case "screen": Console.Write(Host.Screen()); break;
 				case "": break;

@@ -52,6 +52,8 @@ public class DisplayManager : MonoBase
             }
             else if (NGUITools.GetActive(tableUI.gameObject))
             {
+                if (settingsPanel == null)
+                    ShowSettingsPanel();
                 settingsPanel.OnLeaveClicked();
             }
             else

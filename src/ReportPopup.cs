@@ -21,7 +21,7 @@ using UnityEngine;
         public byte[] screenshotBytes;
         public string imagePath;
 
-        void OnEnable()
+        protected override void OnEnable()
         {
             base.OnEnable();
             transform.FindChild("SubjectInput").GetComponent<UIInput>().value = Localization.Get("ReportPopup.Mail");

@@ -1,5 +1,5 @@
 // Stand-in for Unity's immediate-mode GUI used in OnGUI (the engine is not available here): a button is pressed by a
-// host click (mouse released) inside its rect; text areas keep their text for TextEditor, whose Copy fills the clipboard.
+// host click (mouse released) inside its rect, and each frame's buttons are listed for the screen dump; text areas keep their text for TextEditor, whose Copy fills the clipboard.
 namespace UnityEngine
 {
 	public class GUIStyle
@@ -12,12 +12,14 @@ namespace UnityEngine
 	{
 		static string nextName, lastText;
 		static int nextId;
-		internal static void BeginFrame() { nextId = 0; }
+		internal static readonly System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+		internal static void BeginFrame() { nextId = 0; shown.Clear(); }
 
 		// GUI rects count from the top left, the mouse from the bottom left.
 		public static bool Button(Rect position, string text)
 		{
 			nextId++;
+			shown.Add(text + " at " + position.x + "," + position.y + " size " + position.width + "x" + position.height + " from the top left");
 			var m = Input.mousePosition;
 			return Input.GetMouseButtonUp(0) && position.Contains(new Vector2(m.x, Screen.height - m.y));
 		}

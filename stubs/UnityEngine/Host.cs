@@ -26,6 +26,7 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Time.Reset();
 			Input.Reset();
+			UnityEngine.Screen.Reset();
 		}
 
 		public static void RegisterLevel(int index, Action build) { levels[index] = build; }
@@ -96,7 +97,7 @@ namespace UnityEngine
 			return s;
 		}
 
-		// Each active label with its text, each active button with its state, each active rigidbody with its position.
+		// Each active label with its text, each active button with its state, each slider's value, each active rigidbody with its position, the last frame's GUI buttons, the clipboard's size.
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
@@ -106,8 +107,11 @@ namespace UnityEngine
 					if (c.destroyed || c is Behaviour b && !b.enabled) continue;
 					if (Is(c, "UILabel")) sb.AppendLine("label  " + PathOf(t.gameObject) + " = " + Get(c, "text"));
 					else if (Is(c, "UIButton")) sb.AppendLine("button " + PathOf(t.gameObject) + (Equals(Get(c, "isEnabled"), false) ? " (disabled)" : ""));
+					else if (Is(c, "UIProgressBar")) sb.AppendLine("slider " + PathOf(t.gameObject) + " = " + Get(c, "value"));
 					else if (c is Rigidbody r) sb.AppendLine("ball   " + PathOf(t.gameObject) + " at " + t.position);
 				}
+			foreach (var b in GUI.shown) sb.AppendLine("gui    " + b);
+			if (GUIUtility.systemCopyBuffer != "") sb.AppendLine("copied " + GUIUtility.systemCopyBuffer.Length + " characters to the clipboard");
 			return sb.ToString();
 		}
 

@@ -58,6 +58,7 @@ namespace UnityEngine
 		public static bool fullScreen;
 		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		internal static void Reset() { width = 1280; height = 720; fullScreen = false; }
 	}
 
 	public class Camera : Behaviour
