@@ -90,6 +90,8 @@ using UnityEngine;
 
         private IEnumerator UploadScreenShot()
         {
+            // An automatic report starts from OnEnable, before the screenshot's bytes are handed over.
+            yield return null;
             DateTime time = DateTime.UtcNow;
             // Uploads into a folder named day-month-year in UTC, unpadded; 5 March gives 5-3 and
             // the year.

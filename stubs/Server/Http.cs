@@ -166,17 +166,18 @@ namespace Server
 				int headerEnd = IndexOf(body, Encoding.ASCII.GetBytes("\r\n\r\n"), start);
 				string headers = Encoding.UTF8.GetString(body, start, headerEnd - start);
 				byte[] value = body.Skip(headerEnd + 4).Take(next - 2 - headerEnd - 4).ToArray();
-				string name = Between(headers, "name=\"", "\""), file = Between(headers, "filename=\"", "\"");
+				string name = Param(headers, "name"), file = Param(headers, "filename");
 				if (file != null) files[file] = value;
 				if (name != null) form[name] = file != null ? file : Encoding.UTF8.GetString(value);
 				pos = next;
 			}
 		}
 
-		static string Between(string s, string a, string b)
+		// A Content-Disposition parameter, quoted or not.
+		static string Param(string headers, string key)
 		{
-			int i = s.IndexOf(a);
-			return i < 0 ? null : s.Substring(i + a.Length, s.IndexOf(b, i + a.Length) - i - a.Length);
+			System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(headers, "[; ]" + key + "=\"?([^\";\r\n]*)");
+			return m.Success ? m.Groups[1].Value : null;
 		}
 
 		static int IndexOf(byte[] data, byte[] pattern, int from)
