@@ -220,7 +220,9 @@ public class SettingsTests : ClientTest
 	public void LevelUp()
 	{
 		Login();
-		DisplayManager.instance.ShowLevelUpPopup();
+		DataManager.instance.SetMyUserLevel(DataManager.instance.myUserData.level, "ROOKIE", 10);
+		Assert.Null(DisplayManager.instance.levelUpPopup);
+		DataManager.instance.SetMyUserLevel(DataManager.instance.myUserData.level + 1, "ROOKIE", 0);
 		Until(() => Active(Popups + "LevelUpPopupM/CollectButton"));
 		Host.Click(Popups + "LevelUpPopupM/CollectButton");
 		Until(() => DisplayManager.instance.levelUpPopup == null && !Active(Popups + "LevelUpPopupM"));
