@@ -25,6 +25,7 @@ public abstract class ClientTest : IDisposable
 		Game.isOfflineGame = false;
 		FB.Logout();
 		FB.Profile = null;
+		Unibiller.Reset();
 		tcpPort = FreePort();
 		httpPort = FreePort();
 		if (startServer)

@@ -51,7 +51,7 @@ namespace Server
 			Room(1, "Beginner", 1, 100, RULE_NORMAL), Room(2, "Amateur", 1, 500, RULE_NORMAL), Room(3, "BlackHole", 2, 1000, RULE_BLACK_HOLE),
 			Room(4, "Professional", 3, 2500, RULE_NORMAL), Room(5, "Master", 5, 10000, RULE_NORMAL));
 		public JsonArray BoosterPackets = new JsonArray(), Cues = new JsonArray(
-			Cue("DEFAULT", "Default", 0, "TYPE_NONE"), Cue("CUE1", "Oak", 2000, "TYPE_COIN"), Cue("CUE2", "Carbon", 10, "TYPE_MONEY"), Cue("CUE3", "Gold", 50, "TYPE_MONEY"));
+			Cue("DEFAULT", "Default", 0, "TYPE_NONE"), Cue("CUE1", "Oak", 500, "TYPE_COIN"), Cue("CUE2", "Carbon", 10, "TYPE_MONEY"), Cue("CUE3", "Gold", 50, "TYPE_MONEY"));
 		public long DailyChips = 500, DailyMoney = 1;
 
 		int tcpPort, httpPort, guestCount;

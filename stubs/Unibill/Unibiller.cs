@@ -74,6 +74,13 @@ public class Unibiller
 		completeNext = true;
 	}
 
+	/// <summary>For tests only: a fresh start of the app, as in a new process (no listeners, not initialised).</summary>
+	public static void Reset()
+	{
+		onBillerReady = null; onPurchaseFailed = null; onPurchaseCompleteEvent = null; onPurchaseCancelled = null;
+		Initialised = false; completeNext = false;
+	}
+
 	public static string SignReceipt(string json)
 	{
 		using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(RECEIPT_KEY)))

@@ -60,9 +60,18 @@ namespace UnityEngine
 
 		static GameObject Target(string path)
 		{
-			var go = GameObject.Find(path);
+			var parts = path.Trim('/').Split('/');
+			var go = Runtime.AllScene(false).Where(t => t.name == parts[0]).Select(t => Walk(t, parts, 1)).FirstOrDefault(t => t != null)?.gameObject;
 			if (go == null) throw new InvalidOperationException("no active object at " + path);
 			return go;
+		}
+		// Like GameObject.Find, but tries each active child of a repeated name (rows of a grid) until the path matches.
+		static Transform Walk(Transform t, string[] parts, int i)
+		{
+			if (i == parts.Length) return t;
+			foreach (var c in t.children.Where(c => c.name == parts[i] && c.gameObject.activeSelfRaw).ToList())
+				if (Walk(c, parts, i + 1) is Transform found) return found;
+			return null;
 		}
 		public static void Press(string path) { Target(path).SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver); }
 		public static void Release(string path) { Target(path).SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); }
