@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -56,45 +55,21 @@ public class ShopTests : ClientTest
 		lock (server.Sync)
 			Assert.True(user.chips == 500 && user.money == 5 && user.boosters["SPEED_STRIKE"] == 5 && user.boosters["LONG_TARGET"] == 20);
 
-		// At the table (its scene comes with the practice table; a bare one stands in here): my use takes one.
-		Table table = BareTable(id);
-		ConnectionManager.Send(new UseBoosterCmdOut(BoosterType.SPEED_STRIKE), false, false);
-		Until(() => table.myCue.speedBooster);
+		// At the practice table the booster buttons use them: one taken, its effect on my cue.
+		Host.Click(Shop + "/BackButton");
+		Host.Click(Lobby + "/PlayNowButton");
+		Until(() => Active("UI Root/TableUIM") && !GameObject.Find("UI Root/TableUIM/SmartTargetButton").GetComponent<UIButton>().isEnabled); // none of these
+		Assert.True(GameObject.Find("UI Root/TableUIM/SpeedStrikeButton").GetComponent<UIButton>().isEnabled);
+		CueScript cue = Game.game.table.myCue;
+		Host.Click("UI Root/TableUIM/SpeedStrikeButton");
+		Until(() => cue.speedBooster);
 		Assert.Equal(4, DataManager.instance.GetBoosterData(BoosterType.SPEED_STRIKE).count);
-		Assert.Equal(string.Format(Localization.Get("ShopPopup.BoosterRemaining"), 4), Label(Row + "1/InfoText"));
 		lock (server.Sync)
 			Assert.Equal(4, user.boosters["SPEED_STRIKE"]);
-		ConnectionManager.Send(new UseBoosterCmdOut(BoosterType.LONG_TARGET), false, false);
-		Until(() => table.myCue.GetComponent<CueLine>().boosterExtend);
-		Assert.False(table.myCue.GetComponent<CueLine>().boosterSmart);
-	}
-
-	public override void Dispose()
-	{
-		typeof(Table).GetField("table", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(Game).GetField("_game", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		base.Dispose();
-	}
-
-	// A Table with its two cues, not woken (no balls), made the game's table with my turn.
-	static Table BareTable(string me)
-	{
-		GameObject go = new GameObject("BareTable");
-		go.SetActive(false);
-		Table table = go.AddComponent<Table>();
-		foreach (string name in new[] { "MyCue", "OpponentCue" })
-		{
-			GameObject cue = new GameObject(name);
-			cue.transform.parent = go.transform;
-			cue.AddComponent<CueLine>();
-			if (name == "MyCue") table.myCue = cue.AddComponent<CueScript>(); else table.opponentCue = cue.AddComponent<CueScript>();
-		}
-		typeof(Table).GetField("table", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, table);
-		Game game = DisplayManager.instance.game;
-		game.table = table;
-		typeof(Game).GetField("_game", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, game);
-		typeof(Game).GetField("turnData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, new TurnData { userId = me });
-		return table;
+		Host.Click("UI Root/TableUIM/LongTargetButton");
+		Until(() => cue.GetComponent<CueLine>().boosterExtend);
+		Assert.False(cue.GetComponent<CueLine>().boosterSmart);
+		Assert.Equal(19, DataManager.instance.GetBoosterData(BoosterType.LONG_TARGET).count);
 	}
 
 	[Fact]
@@ -153,6 +128,17 @@ public class ShopTests : ClientTest
 		Assert.False(DataManager.instance.GetCueData("CUE3").isPurchased);
 		Assert.Equal(0, DataManager.instance.myUserData.money);
 		Assert.Equal("DEFAULT", DataManager.instance.selectedCue.cueId);
+
+		// At the table the cue shop opens from the settings panel; the cue sprite follows the use.
+		Host.Click(Shop + "/BackButton");
+		Host.Click(Lobby + "/PlayNowButton");
+		Until(() => Active("UI Root/TableUIM/SettingsButton"));
+		Host.Click("UI Root/TableUIM/SettingsButton");
+		Host.Click("UI Root/PopupsM/SettingsPanelM/CuesButton");
+		Until(() => Active(Shop + "/CuePanel"));
+		GameObject.Find(Shop + "/CuePanel/CueGrid").GetComponentsInChildren<ShopCueItem>()[2].useButton.SendMessage("OnClick");
+		SpriteRenderer big = Game.game.table.myCue.transform.FindChild("BigCue").GetComponent<SpriteRenderer>();
+		Until(() => big.sprite != null && big.sprite.name == "CUE2");
 	}
 
 	[Fact]
