@@ -26,6 +26,7 @@ public abstract class ClientTest : IDisposable
 		FB.Logout();
 		FB.Profile = null;
 		Unibiller.Reset();
+		Commands.Clear(); // a fresh process has no replies left over from the last start
 		tcpPort = FreePort();
 		httpPort = FreePort();
 		if (startServer)
@@ -47,6 +48,9 @@ public abstract class ClientTest : IDisposable
 		listener.Stop();
 		return port;
 	}
+
+	// The client's static queue of received commands, handled one a frame.
+	static System.Collections.ArrayList Commands => (System.Collections.ArrayList)typeof(ConnectionManager).GetField("commandPool", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 
 	protected static bool Active(string path)
 	{
@@ -71,6 +75,7 @@ public abstract class ClientTest : IDisposable
 		Until(() => Active(Welcome + "/GuestButton"));
 		Host.Click(Welcome + "/GuestButton");
 		Until(() => Active(Lobby) && DataManager.instance.myUserData != null);
+		Until(() => { lock (Commands) return Commands.Count == 0; }); // the joinRoom after the login, so a quit leaves none
 	}
 
 	protected User ServerUser(string id)

@@ -1,4 +1,7 @@
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -183,7 +186,7 @@ public class ShopTests : ClientTest
 	[Fact]
 	public void PurchaseAndPacketLookups()
 	{
-		Login();
+		Until(() => Active(Welcome));
 		DataManager dm = DataManager.instance;
 		dm.boosterPackets = new[] {
 			new BoosterPacketData { boosterId = BoosterType.SPEED_STRIKE, packetId = "s5" }, new BoosterPacketData { boosterId = BoosterType.LONG_TARGET, packetId = "l5" },
@@ -197,5 +200,35 @@ public class ShopTests : ClientTest
 		Assert.Equal("chip", dm.GetPurchaseDataWithId("a").type);
 		Assert.Same(dm.moneyDatas[1], dm.GetPurchaseDataWithId("b"));
 		Assert.Null(dm.GetPurchaseDataWithId("c"));
+	}
+}
+
+public class ShopOpponentTests : ClientTest
+{
+	// The other player over TCP, as a client speaks: one DataPackage per message, ended by '\0'.
+	static void Send(NetworkStream s, int command, string data)
+	{
+		byte[] b = Encoding.UTF8.GetBytes(new JsonObject { ["command"] = command, ["compressed"] = false, ["data"] = data }.ToJsonString() + "\0");
+		s.Write(b, 0, b.Length);
+	}
+
+	[Fact]
+	public void BoosterUseSeenByOpponent()
+	{
+		LoginAsGuest();
+		using var other = new TcpClient("127.0.0.1", tcpPort);
+		var s = other.GetStream();
+		Send(s, 1000, "{\"uid\":\"0\",\"type\":2}");
+		Until(() => { lock (server.Sync) return server.Users.Count == 2; });
+		Send(s, 8001, "{\"packetId\":\"SPEED_STRIKE_5\"}");
+		Send(s, 1003, "{\"roomId\":" + DataManager.instance.roomDatas[DisplayManager.instance.lobby.currentRoomIndex].roomId + "}");
+		Until(() => { lock (server.Sync) return server.Queues.Values.Any(q => q.Count == 1); });
+		Host.Click(Lobby + "/PlayNowButton");
+		Until(() => Game.game != null && Game.game.TurnData != null && !Game.isMyTurn && !Game.game.IsInvoking("checkTutorial"));
+		Send(s, 8002, "{\"boosterId\":\"SPEED_STRIKE\"}");
+		Until(() => Game.game.table.opponentCue.speedBooster);
+		Assert.False(Game.game.table.myCue.speedBooster);
+		Until(() => DisplayManager.instance.messagePanel?.messageText.text == Localization.Get("Boosters.SPEED_STRIKE"));
+		Assert.Equal(0, DataManager.instance.GetBoosterData(BoosterType.SPEED_STRIKE).count);
 	}
 }

@@ -81,10 +81,14 @@ namespace Server
 			}
 			catch (Exception e) { status = 500; reply = "{\"status\":false,\"error\":" + JsonValue.Create(e.Message).ToJsonString(JsonOpts) + "}"; }
 			byte[] bytes = Encoding.UTF8.GetBytes(reply);
-			ctx.Response.StatusCode = status;
-			ctx.Response.ContentType = "application/json";
-			ctx.Response.ContentLength64 = bytes.Length;
-			try { ctx.Response.OutputStream.Write(bytes, 0, bytes.Length); ctx.Response.Close(); } catch { }
+			try
+			{
+				ctx.Response.StatusCode = status;
+				ctx.Response.ContentType = "application/json";
+				ctx.Response.ContentLength64 = bytes.Length;
+				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length); ctx.Response.Close();
+			}
+			catch { } // stopped meanwhile
 		}
 
 		string Answer(string path, string query, Dictionary<string, string> form, Dictionary<string, byte[]> files, ref int status)
