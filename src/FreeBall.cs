@@ -30,6 +30,8 @@ public class FreeBall: MonoBase
 	void Awake ()
 	{
 		radius = BallBase.RADIUS;
+		// The ball's own constraints, given back whenever the ball is left.
+		tempConstraints = rigidbody.constraints;
 		
 		layerMask = 1 << LayerMask.NameToLayer("TablePlane")
 				| 1 << LayerMask.NameToLayer("Table")
@@ -181,7 +183,7 @@ public class FreeBall: MonoBase
 	{
 		rigidbody.constraints = tempConstraints;
 		transform.position = transform.position.set(BallBase.BALL_Y);
-		if (Game.game.TurnData.turnState == TurnState.PLAYING)
+		if (Game.game.TurnData.turnState == TurnState.PLAYING || Game.game.TurnData.turnState == TurnState.WAITING_HIT)
 		{
 			Game.game.playingEnabled = true;
 			Table.playingCue.gameObject.SetActive(true);

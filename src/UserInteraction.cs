@@ -61,6 +61,11 @@ public class UserInteraction : MonoBehaviour
 				myCue.rotateAround((angle - lastAngle) * mouseSensivityForCueMove);
 			}
 			lastAngle = angle;
+			// The pull is how much farther from the cue the mouse is than at the press.
+			Vector3 pull = VectorUtil.inputMousePosition - mouseDownCuePosition, press = mouseDownPosition - mouseDownCuePosition;
+			pull.y = press.y = 0;
+			magnitude = Mathf.Clamp(pull.magnitude - press.magnitude, 0, maxMovementMagnitude);
+			myCue.magnitude = spinInteraction.Power = magnitude / maxMovementMagnitude;
 		}
 	}
 

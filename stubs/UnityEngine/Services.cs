@@ -11,7 +11,10 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, fixedDeltaTime = 0.02f, timeScale = 1f;
+		public static float time, deltaTime, timeScale = 1f;
+		static float fixedStep = 0.02f;
+		// Unity keeps the fixed step at 0.0001 s or more.
+		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = Math.Max(value, 0.0001f); } }
 		internal static void Reset() { time = deltaTime = 0; fixedDeltaTime = 0.02f; timeScale = 1f; }
 	}
 
