@@ -51,6 +51,7 @@ public class PracticeTests : ClientTest
 		Assert.Equal(Localization.Get("PlayerProfile.Waiting"), Label(TableUI + "/PlayerProfile2/NameText"));
 		Assert.Equal(StringUtil.GetNameString(DataManager.instance.myUserData.userName), Label(TableUI + "/PlayerProfile1/NameText"));
 		Assert.Equal(HitType.OPENING, Game.game.TurnData.hitType);
+		Assert.Equal(Localization.Get("Table.Message.TUTORIAL"), DisplayManager.instance.messagePanel.messageText.text);
 		string id = DataManager.instance.myUserData.userId;
 		lock (server.Sync)
 			Assert.Contains(server.Queues.Values, q => q.Any(u => u.id == id));

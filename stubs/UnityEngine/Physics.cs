@@ -95,6 +95,8 @@ namespace UnityEngine
 		internal abstract float Bound { get; }
 		// Signed distance from p to the shape (negative inside) and the outward normal at the nearest surface point.
 		internal abstract float Distance(Vector3 p, out Vector3 normal);
+		// The same distance with the world centre and size taken once (for casts).
+		internal abstract Func<Vector3, float> Measure();
 		internal Vector3 Scaled(Vector3 local) { return transform.position + Vector3.Scale(local, transform.lossyScale); }
 	}
 
@@ -112,6 +114,7 @@ namespace UnityEngine
 			normal = m > 1e-6f ? d / m : Vector3.up;
 			return m - WorldRadius;
 		}
+		internal override Func<Vector3, float> Measure() { Vector3 c = Center; float r = WorldRadius; return p => (p - c).magnitude - r; }
 	}
 
 	public class BoxCollider : Collider
@@ -120,9 +123,11 @@ namespace UnityEngine
 		internal override Vector3 Center { get { return Scaled(center); } }
 		Vector3 Half { get { Vector3 h = Vector3.Scale(size, transform.lossyScale) * 0.5f; return new Vector3(Math.Abs(h.x), Math.Abs(h.y), Math.Abs(h.z)); } }
 		internal override float Bound { get { return Half.magnitude; } }
-		internal override float Distance(Vector3 p, out Vector3 normal)
+		internal override float Distance(Vector3 p, out Vector3 normal) { return Distance(p - Center, Half, out normal); }
+		internal override Func<Vector3, float> Measure() { Vector3 c = Center, h = Half; return p => Distance(p - c, h, out _); }
+		static float Distance(Vector3 q, Vector3 h, out Vector3 normal)
 		{
-			Vector3 h = Half, q = p - Center, c = new Vector3(Mathf.Clamp(q.x, -h.x, h.x), Mathf.Clamp(q.y, -h.y, h.y), Mathf.Clamp(q.z, -h.z, h.z));
+			Vector3 c = new Vector3(Mathf.Clamp(q.x, -h.x, h.x), Mathf.Clamp(q.y, -h.y, h.y), Mathf.Clamp(q.z, -h.z, h.z));
 			Vector3 d = q - c;
 			float m = d.magnitude;
 			if (m > 1e-6f) { normal = d / m; return m; }
@@ -185,14 +190,15 @@ namespace UnityEngine
 			var bodyOf = new Rigidbody[cols.Length];
 			var live = new bool[cols.Length];
 			var at = new Vector3[cols.Length];
-			for (int i = 0; i < cols.Length; i++) { bodyOf[i] = cols[i].attachedRigidbody; live[i] = Live(cols[i]); }
+			var bound = new float[cols.Length];
+			for (int i = 0; i < cols.Length; i++) { bodyOf[i] = cols[i].attachedRigidbody; live[i] = Live(cols[i]); bound[i] = cols[i].Bound; }
 			for (int s = 0; s < n; s++) {
 				foreach (var b in bodies) b.Move(dt / n);
 				for (int i = 0; i < cols.Length; i++) if (live[i]) at[i] = cols[i].Center;
 				// Pairs far apart (by their bounds, with room for this sub-step's corrections) are skipped.
 				for (int i = 0; i < cols.Length; i++)
 					for (int j = i + 1; j < cols.Length; j++)
-						if (live[i] && live[j] && (at[i] - at[j]).magnitude < cols[i].Bound + cols[j].Bound + 0.1f) Contact(cols[i], cols[j], bodyOf[i], bodyOf[j], now);
+						if (live[i] && live[j] && (at[i] - at[j]).magnitude < bound[i] + bound[j] + 0.1f) Contact(cols[i], cols[j], bodyOf[i], bodyOf[j], now);
 			}
 			var entered = new List<(Collider, Collider)>();
 			foreach (var p in now) if (!Has(touching, p.Item1, p.Item2)) entered.Add(p);
@@ -219,8 +225,9 @@ namespace UnityEngine
 			float depth = ra2 - b.Distance(ca, out n);
 			if (depth <= (trigger ? 0 : -Slop)) return;
 			now.Add((a, b));
-			if (trigger || depth <= 0) return;
-			// n points from b to a: separate by inverse mass, then exchange velocity along n.
+			if (trigger) return;
+			// n points from b to a: separate by inverse mass (when they overlap), then exchange velocity along n.
+			depth = Math.Max(depth, 0);
 			float ia = ra == null ? 0 : ra.InvMass, ib = rb == null ? 0 : rb.InvMass;
 			if (ia + ib == 0) return;
 			if (ia > 0) ra.position += ra.Free(n * (depth * ia / (ia + ib)));
@@ -270,14 +277,15 @@ namespace UnityEngine
 				float lo = 0, hi = Math.Min(maxDistance, along + reach);
 				if (hi <= 0) continue;
 				float a = lo, b = hi;
+				var gap = c.Measure();
 				for (int k = 0; k < 60; k++) {
 					float m1 = a + (b - a) / 3, m2 = b - (b - a) / 3;
-					if (c.Distance(o + d * m1, out n) < c.Distance(o + d * m2, out n)) b = m2; else a = m1;
+					if (gap(o + d * m1) < gap(o + d * m2)) b = m2; else a = m1;
 				}
 				float tMin = (a + b) / 2;
-				if (c.Distance(o + d * tMin, out n) - r > 1e-5f) continue;
+				if (gap(o + d * tMin) - r > 1e-5f) continue;
 				hi = tMin;
-				for (int k = 0; k < 40; k++) { float m = (lo + hi) / 2; if (c.Distance(o + d * m, out n) - r > 1e-6f) lo = m; else hi = m; }
+				for (int k = 0; k < 40; k++) { float m = (lo + hi) / 2; if (gap(o + d * m) - r > 1e-6f) lo = m; else hi = m; }
 				Vector3 p = o + d * hi;
 				float dist = c.Distance(p, out n);
 				hits.Add(new RaycastHit { collider = c, normal = n, distance = hi, point = p - n * dist });
