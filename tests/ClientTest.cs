@@ -70,7 +70,7 @@ public abstract class ClientTest : IDisposable
 	{
 		Until(() => Active(Welcome + "/GuestButton"));
 		Host.Click(Welcome + "/GuestButton");
-		Until(() => Active(Lobby) && DataManager.instance.myUserData != null);
+		Until(() => Active(Lobby) && DataManager.instance.myUserData != null && DataManager.instance.chipDatas != null);
 	}
 
 	protected User ServerUser(string id)
