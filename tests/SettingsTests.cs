@@ -207,6 +207,8 @@ public class SettingsTests : ClientTest
 	public void Disconnect()
 	{
 		Login();
+		Host.Click(Lobby + "/PlayNowButton");
+		Until(() => Game.isOfflineGame && Active("UI Root/TableUIM"));
 		server.Stop();
 		Until(() => DisplayManager.instance.infoPopup != null);
 		Assert.Equal(Localization.Get("Lobby.Alert.Disconnect"), Label(Info + "/StaticInfoText"));
