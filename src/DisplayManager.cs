@@ -391,7 +391,8 @@ public class DisplayManager : MonoBase
 
     public void ShowTutorialPanel()
     {
-       
+        if (tutorialPanel == null && !TutorialScript.tutorialShowed)
+            tutorialPanel = ShowPopup("TutorialPanel", false).GetComponent<TutorialScript>();
     }
     public TutorialScript tutorialPanel;
 
