@@ -1,0 +1,296 @@
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Server;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The online game jobs: the real client against a second player (ProtocolClient) at one table.
+/// </summary>
+public class OnlineGameTests : ClientTest
+{
+	const string TableUI = "UI Root/TableUIM";
+	ProtocolClient peer;
+
+	string MyId { get { return DataManager.instance.myUserData.userId; } }
+
+	// The client presses play in its lobby room and the peer asks quick play in the same room; the first to ask opens.
+	void Meet(bool peerFirst = false, bool waitStart = true)
+	{
+		int room = DisplayManager.instance.lobby.currentRoomData.roomId;
+		peer = ProtocolClient.Guest(tcpPort);
+		lock (server.Sync)
+			ServerUser(peer.Id).level = ServerUser(MyId).level;
+		if (peerFirst)
+		{
+			peer.Send(1003, new JsonObject { ["roomId"] = room });
+			Got(1003);
+		}
+		Host.Click(Lobby + "/PlayNowButton");
+		if (!peerFirst)
+		{
+			Until(() => { lock (server.Sync) return server.Queues.Values.Any(q => q.Count > 0); });
+			peer.Send(1003, new JsonObject { ["roomId"] = room });
+		}
+		Got(1005);
+		Until(() => !Game.isOfflineGame && Game.game.TurnData != null);
+		if (waitStart)
+			Until(() => DisplayManager.instance.gameStartPopup == null);
+	}
+
+	// A returning player: a first-timer would get the tutorial, which holds back the table messages.
+	void Login()
+	{
+		LoginAsGuest();
+		DataManager.instance.myUserData.lastSeen = 1;
+	}
+
+	JsonObject Got(int command, Func<JsonNode, bool> match = null)
+	{
+		JsonObject p = null;
+		Until(() => (p = peer.Take(command, r => match == null || match(r["data"]))) != null);
+		return p["data"].AsObject();
+	}
+
+	Server.Table ServerTable { get { return ServerUser(MyId).table; } }
+
+	// The peer, in turn, reports its shot; the client waits for the next turn.
+	void PeerEnds(int faul, JsonArray positions, params int[] balls)
+	{
+		int turnId;
+		lock (server.Sync)
+		{
+			Server.Table t = ServerTable;
+			turnId = t.turnId;
+			positions = positions ?? new JsonArray(t.positions.Where(b => !t.inBalls.Contains((int)b["ballId"]) && !balls.Contains((int)b["ballId"])).Select(b => b.DeepClone()).ToArray());
+		}
+		peer.Send(5003, new JsonObject { ["turnId"] = turnId, ["faulType"] = faul, ["positions"] = positions,
+			["inBalls"] = new JsonArray(balls.Select(b => (JsonNode)new JsonObject { ["ballId"] = b, ["holeId"] = 2 }).ToArray()) });
+		Until(() => Game.game.TurnData == null || Game.game.TurnData.turnId > turnId || DisplayManager.instance.gameEndPopup != null);
+	}
+
+	static string Message { get { return DisplayManager.instance.messagePanel.messageText.text; } }
+
+	string Me { get { return DisplayManager.instance.tableUI.getProfile(MyId).nameText.text; } }
+	string Him { get { return DisplayManager.instance.tableUI.getProfile(peer.Id).nameText.text; } }
+
+	[Fact]
+	public void Matchmaking()
+	{
+		Login();
+		Meet(false, false);
+		string p = Host.PathOf(DisplayManager.instance.gameStartPopup.gameObject);
+		Assert.Equal(StringUtil.GetNameString(ServerUser(MyId).name), Label(p + "/PlayerProfile1/NameText"));
+		Assert.Equal(StringUtil.GetNameString(ServerUser(peer.Id).name), Label(p + "/PlayerProfile2/NameText"));
+		Assert.Equal("1K", Label(p + "/PrizePanel/PrizeText"));
+		Assert.True(Active(p + "/TimerPanel/Number3"));
+		Until(() => Active(p + "/TimerPanel/Number1"));
+		Until(() => DisplayManager.instance.gameStartPopup == null);
+		Assert.Equal(StringUtil.GetNameString(ServerUser(MyId).name), Label(TableUI + "/PlayerProfile1/NameText"));
+		Assert.Equal(StringUtil.GetNameString(ServerUser(peer.Id).name), Label(TableUI + "/PlayerProfile2/NameText"));
+		Assert.Equal("$500", Label(TableUI + "/PlayerProfile2/ChipText"));
+		Assert.Equal("1K", Label(TableUI + "/PrizeText"));
+		Assert.False(Game.isOfflineGame || ConnectionManager.instance.IsInvoking("onCommandTimerTick") || Active(Lobby));
+		Assert.True(Game.isMyTurn);
+	}
+
+	[Fact]
+	public void OpponentsTurn()
+	{
+		Login();
+		Meet(true);
+		Assert.False(Game.isMyTurn);
+		Table table = Game.game.table;
+		peer.Send(5006, new JsonObject { ["angle"] = 30 });
+		Until(() => Mathf.Abs(table.opponentCue.transform.eulerAngles.y - 30) < 1);
+		peer.Send(5008, new JsonObject { ["spin"] = new JsonObject { ["x"] = 0.5, ["y"] = -0.5 } });
+		Until(() => DisplayManager.instance.tableUI.spinInteraction.Spin == new Vector3(0.5f, -0.5f, 0));
+		peer.Send(5007, new JsonObject { ["position"] = new JsonObject { ["x"] = -7, ["z"] = 1 } });
+		Until(() => Mathf.Abs(Table.whiteBall.transform.position.x + 7) + Mathf.Abs(Table.whiteBall.transform.position.z - 1) < 0.05f);
+
+		// The shot: the hit, then the simulation the client replays; it answers with an empty end of turn.
+		peer.Send(5001, new JsonObject { ["turnId"] = Game.game.TurnData.turnId, ["position"] = new JsonObject { ["x"] = -7, ["z"] = 1 } });
+		Until(() => Game.game.TurnData.turnState == TurnState.WAITING_ANIMATION);
+		JsonArray movements = new JsonArray { new JsonObject { ["ballId"] = 0, ["m"] = new JsonArray(
+			new JsonObject { ["c"] = 10, ["p"] = new JsonObject { ["x"] = -5, ["z"] = 1 }, ["v"] = new JsonObject { ["x"] = 1 } },
+			new JsonObject { ["c"] = 20, ["p"] = new JsonObject { ["x"] = -3, ["z"] = 1 } }) } };
+		for (int i = 1; i < 16; i++) movements.Add(null);
+		peer.Send(5002, new JsonObject { ["hit"] = new JsonObject { ["direction"] = new JsonObject { ["x"] = 1 }, ["magnitude"] = 0.2 },
+			["simulation"] = new JsonObject { ["movements"] = movements } });
+		Until(() => Game.game.TurnData.turnState == TurnState.GAME_ANIMATION);
+		Assert.False(table.opponentCue.gameObject.activeSelf);
+		Until(() => Game.game.TurnData.turnState == TurnState.WAITING_END, 20);
+		Assert.True(Table.whiteBall.transform.position.x > -3.5f);
+		PeerEnds(-1, new JsonArray(new JsonObject { ["ballId"] = 0, ["x"] = Table.whiteBall.transform.position.x, ["z"] = 1 }));
+		Assert.True(Game.isMyTurn && Game.game.playingEnabled);
+	}
+
+	[Fact]
+	public void Fouls()
+	{
+		Login();
+		Meet(true);
+		PeerEnds((int)FaulType.WHITE_BALL_IN, null, 0);
+		Assert.True(Game.isMyTurn);
+		Assert.Equal(string.Format(StringConstants.FAUL_TYPE_MESSAGES[1], Him, Me), Message);
+		Assert.Equal(HitType.BALL_HAND, Game.game.table.freeBall.hitType);
+		Assert.True(Game.game.table.freeBall.visible && !Table.whiteBall.inHole);
+
+		// Each foul of the next turn names the right players; the turn player is the client.
+		for (int f = 0; f < 8; f++)
+		{
+			TurnChangeCmd cmd = new TurnChangeCmd { turnData = new TurnData { userId = MyId, turnId = 100 + f, ballType = BallType.STRIPED }, faulType = (FaulType)f,
+				inBalls = new int[0], ballPositions = Game.game.table.ballPositions };
+			Game.game.turnChange(cmd);
+			string expected = string.Format(StringConstants.FAUL_TYPE_MESSAGES[f], f == 0 || f == 2 || f == 6 ? Me : Him, f == 3 ? StringConstants.BALL_TYPES[0] : Me, Me);
+			Assert.Equal(expected, Message);
+		}
+	}
+
+	[Fact]
+	public void BlackHoleRooms()
+	{
+		LoginAsGuest();
+		string id = MyId;
+		Host.Quit();
+		lock (server.Sync)
+			ServerUser(id).level = 2;
+		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+		Login();
+		Assert.Equal((int)RuleType.BLACK_HOLE, DisplayManager.instance.lobby.currentRoomData.rules);
+		Meet(true);
+		// The peer's first ball gives it the stripes; then all but the black and the 15 are in.
+		PeerEnds(-1, null, 9);
+		lock (server.Sync)
+			ServerTable.inBalls.AddRange(new[] { 1, 2, 3, 4, 5, 6, 7, 10, 11, 12, 13, 14 });
+		// The peer pockets its last ball and keeps the turn; only the black is left for it: the client sees the pick.
+		PeerEnds(-1, null, 15);
+		Assert.False(Game.isMyTurn);
+		Assert.True(Game.game.isSelectingPocket);
+		Assert.Equal(StringConstants.SELECTING_POCKET, Message);
+		peer.Send(5009, new JsonObject { ["blackBallHoleId"] = 2, ["turnId"] = ServerTable.turnId });
+		Until(() => Game.game.table.selectedPocketId == 2);
+		Assert.True(Active("Game/Table/CallOnLastPocket2") && !Active("Game/Table/CallOnLastPocket3"));
+
+		// A foul passes the turn: the client, with only the black left, picks its pocket before it may shoot.
+		PeerEnds((int)FaulType.NO_HIT_BALL, null);
+		Assert.True(Game.isMyTurn && Game.game.isSelectingPocket);
+		Assert.False(Game.game.playingEnabled);
+		Assert.True(Active("Game/Table/CallOnLastPocket0") && Active("Game/Table/CallOnLastPocket5"));
+		Host.Click("Game/Table/HoleTrigger4");
+		Assert.Equal(4, (int)Got(5009)["blackBallHoleId"]);
+		Assert.True(Game.game.playingEnabled && !Game.game.isSelectingPocket);
+		Assert.True(Active("Game/Table/CallOnLastPocket4") && !Active("Game/Table/CallOnLastPocket0"));
+		lock (server.Sync)
+			Assert.Equal(4, ServerTable.selectedPocket);
+	}
+
+	[Fact]
+	public void GameEnd()
+	{
+		Login();
+		lock (server.Sync)
+			ServerUser(MyId).exp = 60;
+		Meet(true);
+		PeerEnds(-1, null, 8);
+		Until(() => DisplayManager.instance.gameEndPopup != null);
+		GameEndPopup end = DisplayManager.instance.gameEndPopup;
+		string p = Host.PathOf(end.gameObject);
+		Assert.Equal(string.Format(Localization.Get("GameEndPopup.Title"), ServerUser(MyId).name), Label(p + "/TitleText"));
+		Assert.True(end.winnerPanel1.activeSelf && !end.winnerPanel2.activeSelf);
+		Assert.Equal("1K", Label(p + "/PrizeText"));
+		Assert.Equal(StringUtil.GetNameString(ServerUser(peer.Id).name), Label(p + "/PlayerProfile2/NameText"));
+		Assert.Equal("1/1", Label(p + "/StatisticPanel1/WinCountText"));
+		Assert.Equal("0/1", Label(p + "/StatisticPanel2/WinCountText"));
+		Assert.Equal(1500, DataManager.instance.myUserData.chips);
+		Assert.Equal(2, DataManager.instance.myUserData.level);
+
+		// Play again: the peer asks, the client agrees → a new game.
+		peer.Send(1007, new JsonObject { ["tableId"] = Game.game.tableInfo.tableId });
+		Until(() => end.chatBaloon.baloon2.activeSelf);
+		Assert.Equal(StringConstants.PLAY_AGAIN, end.chatBaloon.chatText2.text);
+		Host.Click(p + "/PlayAgainButton");
+		Until(() => DisplayManager.instance.gameEndPopup == null && DisplayManager.instance.gameStartPopup != null);
+		Until(() => Game.game.gameId == 2 && DisplayManager.instance.gameStartPopup == null);
+		Assert.Equal(1000, DataManager.instance.myUserData.chips);
+
+		// The peer leaves the second game: the client wins and is told; return → lobby.
+		peer.Send(1006, new JsonObject());
+		Until(() => DisplayManager.instance.gameEndPopup != null && !DisplayManager.instance.gameEndPopup.playAgainButton.activeSelf);
+		end = DisplayManager.instance.gameEndPopup;
+		Until(() => end.chatBaloon.baloon2.activeSelf);
+		Assert.Equal(StringConstants.DONT_PLAY_AGAIN, end.chatBaloon.chatText2.text);
+		Host.Click(Host.PathOf(end.gameObject) + "/ReturnButton");
+		Until(() => Active(Lobby) && !Active(TableUI) && DisplayManager.instance.gameEndPopup == null);
+		Assert.Equal("$2K", Label(Lobby + "/ChipPanel/ChipText"));
+		Assert.Equal("2", Label(Lobby + "/PlayerProfile/LevelText"));
+	}
+
+	[Fact]
+	public void LeaveMidGame()
+	{
+		Login();
+		Meet();
+		Host.Click(TableUI + "/SettingsButton");
+		Host.Click(Host.PathOf(DisplayManager.instance.settingsPanel.gameObject) + "/LeaveButton");
+		string info = Host.PathOf(DisplayManager.instance.infoPopup.gameObject);
+		Assert.Equal(StringConstants.CONFIRMATION_LEAVE_TABLE, Label(info + "/StaticInfoText"));
+		Host.Click(info + "/YesButton");
+		Until(() => Active(Lobby) && !Active(TableUI) && !Active("Game"));
+		Assert.Equal(peer.Id, (string)Got(5005)["winnerUid"]);
+		Assert.Equal(MyId, (string)Got(1006)["uid"]);
+		Assert.Null(DisplayManager.instance.gameEndPopup);
+	}
+
+	[Fact]
+	public void Chat()
+	{
+		Login();
+		Meet();
+		Host.Click(TableUI + "/ChatButton");
+		Host.Click(Host.PathOf(DisplayManager.instance.chatPanel.gameObject) + "/ChatItem3");
+		Assert.Null(DisplayManager.instance.chatPanel);
+		Assert.Equal(3, (int)Got(1011, c => (string)c["fromUser"]["uid"] == MyId)["templateId"]);
+		Until(() => DisplayManager.instance.chatBaloons != null && DisplayManager.instance.chatBaloons.baloon1.activeSelf);
+		ChatBaloon baloons = DisplayManager.instance.chatBaloons;
+		Assert.Equal(Localization.Get("ChatPanel.ChatItem3"), baloons.chatText1.text);
+		peer.Send(1011, new JsonObject { ["templateId"] = 5 });
+		Until(() => baloons.baloon2.activeSelf);
+		Assert.Equal(Localization.Get("ChatPanel.ChatItem5"), baloons.chatText2.text);
+		Host.Run(2);
+		Assert.True(baloons.baloon2.activeSelf);
+		Until(() => DisplayManager.instance.chatBaloons == null, 3);
+	}
+
+	[Fact]
+	public void Tutorial()
+	{
+		TutorialScript.tutorialShowed = false;
+		LoginAsGuest();
+		Meet(false, false);
+		Until(() => DisplayManager.instance.tutorialPanel != null);
+		TutorialScript tutorial = DisplayManager.instance.tutorialPanel;
+		Assert.True(tutorial.steps[0].activeSelf);
+		Until(() => tutorial.steps[1].activeSelf && !tutorial.steps[0].activeSelf);
+		Host.Click(Host.PathOf(tutorial.gameObject));
+		Assert.False(tutorial.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void FpsLog()
+	{
+		server.Config["timeForFpsLog"] = 2;
+		Login();
+		Meet();
+		Until(() => { lock (server.Sync) return server.FpsLogs.Count > 0; });
+		lock (server.Sync)
+			Assert.Contains(MyId, server.FpsLogs[0]);
+	}
+
+	public override void Dispose()
+	{
+		peer?.Dispose();
+		base.Dispose();
+	}
+}
