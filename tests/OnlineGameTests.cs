@@ -288,6 +288,82 @@ public class OnlineGameTests : ClientTest
 			Assert.Contains(MyId, server.FpsLogs[0]);
 	}
 
+	TurnChangeCmd Turn(string uid, BallType type, params int[] inBalls)
+	{
+		TurnData last = Game.game.TurnData;
+		return new TurnChangeCmd { turnData = new TurnData { userId = uid, turnId = last.turnId + 1, ballType = type, turnState = TurnState.WAITING_HIT, turnRemainingTime = 30 },
+			faulType = FaulType.NO_FAUL, inBalls = inBalls, ballPositions = Game.game.table.ballPositions.FindAll(b => !inBalls.Contains(b.ballId)) };
+	}
+
+	static TableSimulationCmdIn Shot()
+	{
+		SimulationData simulation = new SimulationData();
+		BallMovementData m = new BallMovementData(0);
+		m.Add(new MovementData { count = 5, position = new Vector3(-2, 0, 2) });
+		simulation.Add(m);
+		return new TableSimulationCmdIn { hit = new WhiteBallHitData(Vector3.right, 0.1f), simulation = simulation };
+	}
+
+	[Fact]
+	public void TurnRules()
+	{
+		Login();
+		Meet();
+		Game game = Game.game;
+		BallsPanel panel = DisplayManager.instance.tableUI.ballPanel;
+
+		// The groups are told once, as the client's own; the panel follows the first player's group.
+		game.turnChange(Turn(peer.Id, BallType.STRIPED, 9));
+		Assert.Equal(string.Format(StringConstants.BALL_TYPE_SELECTED_MESSAGE, StringConstants.BALL_TYPES[0]), Message);
+		Assert.Equal(BallType.FLAT, panel.ballType);
+		Assert.Equal(BallType.FLAT, game.myBallType);
+		DisplayManager.instance.HideMessagePanel();
+		game.turnChange(Turn(MyId, BallType.FLAT, 9));
+		Assert.Null(DisplayManager.instance.messagePanel);
+
+		// Only the black left: a pocket is picked only in a black-hole room and never at a friend table.
+		game.turnChange(Turn(MyId, BallType.FLAT, 1, 2, 3, 4, 5, 6, 7, 9));
+		Assert.True(game.TurnData.hitToBlack && game.playingEnabled);
+		Assert.False(game.isSelectingPocket);
+		RoomData room = DisplayManager.instance.lobby.currentRoomData;
+		int rules = room.rules;
+		room.rules = (int)RuleType.BLACK_HOLE;
+		Assert.True(game.isSelectingPocket);
+		game.playingEnabled = false;
+		game.playingEnabled = true;
+		Assert.False(game.playingEnabled);
+		game.isFriendChallenge = true;
+		Assert.False(game.isSelectingPocket);
+		game.isFriendChallenge = false;
+		room.rules = rules;
+
+		// A simulation with an error, or none on the client's own turn, is not played.
+		TableSimulationCmdIn shot = Shot();
+		shot.error_code = 1;
+		game.receiveSimulation(shot);
+		game.receiveSimulation(new TableSimulationCmdIn { hit = Shot().hit });
+		Assert.Equal(TurnState.WAITING_HIT, game.TurnData.turnState);
+
+		// A game joined half way: the turn is only recorded, shots are not replayed, the next turn plays.
+		game.tableInfo.tableState = TableState.GAME_STARTED;
+		game.turnChange(Turn(peer.Id, BallType.STRIPED));
+		Assert.Equal(StringConstants.JOINED_HALF_GAME, Message);
+		Assert.True(game.isHalfGame);
+		Assert.Equal(TableState.HALF_GAME_STARTED, game.tableInfo.tableState);
+		game.receiveSimulation(Shot());
+		Assert.Equal(TurnState.WAITING_HIT, game.TurnData.turnState);
+		game.turnChange(Turn(peer.Id, BallType.STRIPED));
+		Assert.False(game.isHalfGame || game.playingEnabled);
+
+		// The opponent's shot is replayed at the receiver's pace: the cue ball passes its recorded positions.
+		game.receiveSimulation(Shot());
+		Assert.Equal(TurnState.GAME_ANIMATION, game.TurnData.turnState);
+		Assert.Equal(SimulatorTable.ReceiverSimulatorTimeScale, Time.timeScale);
+		Until(() => Table.whiteBall.FixedUpdateCount > 5);
+		Assert.True(Table.whiteBall.transform.position.z > 1.5f);
+		Until(() => game.TurnData.turnState == TurnState.WAITING_END);
+	}
+
 	public override void Dispose()
 	{
 		peer?.Dispose();
