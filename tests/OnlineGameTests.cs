@@ -95,6 +95,52 @@ public class OnlineGameTests : ClientTest
 		Assert.True(Game.isMyTurn);
 	}
 
+	// The mouse over a point of the table (the main camera looks down on it).
+	static void Mouse(float x, float z, bool down)
+	{
+		Host.SetMouse((x / 27.73f + 1) * 640, ((z + 3.6f) / 15.6f + 1) * 360, down);
+		Host.Run(0.1f);
+	}
+
+	[Fact]
+	public void MyTurn()
+	{
+		Login();
+		Meet();
+		Vector3 ball = Table.whiteBall.transform.position;
+		// Aiming: the cue turns with the mouse and its angle goes to the opponent.
+		Mouse(ball.x - 2, ball.z, true);
+		Mouse(ball.x - 2, ball.z + 1, true);
+		Mouse(ball.x - 2, ball.z + 1, false);
+		float angle = Game.game.table.myCue.transform.eulerAngles.y;
+		Assert.Equal(angle, (float)Got(5006)["angle"], 1);
+
+		// Spin: press the popup right of its centre and release.
+		Host.Click(TableUI + "/SpinButton");
+		string spin = Host.PathOf(DisplayManager.instance.spinPopup.gameObject);
+		Host.SetMouse(640 + 50, 360, false);
+		Host.Press(spin);
+		Host.Run(0.1f);
+		Host.Release(spin);
+		Assert.Null(DisplayManager.instance.spinPopup);
+		Assert.Equal(2 / 3f, DisplayManager.instance.tableUI.spinInteraction.Spin.x, 2);
+		Assert.Equal(2 / 3f, (float)Got(5008, d => d["spin"]["x"] != null)["spin"]["x"], 2);
+
+		// The shot: press, pull back, release → the hit, its simulation, and the end of turn with the cue ball's new place.
+		int turnId = Game.game.TurnData.turnId;
+		Mouse(ball.x - 2, ball.z, true);
+		for (int i = 1; i <= 4; i++)
+			Mouse(ball.x - 2 - i * 0.5f, ball.z, true);
+		Mouse(ball.x - 4, ball.z, false);
+		Assert.Equal(turnId, (int)Got(5001)["turnId"]);
+		JsonObject shot = Got(5002, d => d["hit"] != null);
+		Assert.Equal(MyId, (string)shot["userId"]);
+		Assert.NotNull(shot["simulation"]["movements"][0]);
+		Got(5004, d => (int)d["turnPrint"]["turnId"] > turnId);
+		lock (server.Sync)
+			Assert.NotEqual(ball.x, (float)ServerTable.positions.First(b => (int)b["ballId"] == 0)["x"], 1);
+	}
+
 	[Fact]
 	public void OpponentsTurn()
 	{

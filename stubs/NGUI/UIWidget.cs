@@ -76,4 +76,6 @@ public class UIPanel : MonoBehaviour
 
 public class UIRoot : MonoBehaviour
 {
+	// NGUI's pixel-perfect root: one local unit of the tree is one pixel of the screen's height.
+	void Awake() { float s = 2f / Screen.height; transform.localScale = new Vector3(s, s, s); }
 }
