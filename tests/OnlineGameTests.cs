@@ -108,10 +108,10 @@ public class OnlineGameTests : ClientTest
 		Login();
 		Meet();
 		Vector3 ball = Table.whiteBall.transform.position;
-		// Aiming: the cue turns with the mouse and its angle goes to the opponent.
+		// Aiming: the cue turns with the mouse (kept at the same distance: no pull) and its angle goes to the opponent.
 		Mouse(ball.x - 2, ball.z, true);
-		Mouse(ball.x - 2, ball.z + 1, true);
-		Mouse(ball.x - 2, ball.z + 1, false);
+		Mouse(ball.x - 1.732f, ball.z + 1, true);
+		Mouse(ball.x - 1.732f, ball.z + 1, false);
 		float angle = Game.game.table.myCue.transform.eulerAngles.y;
 		Assert.Equal(angle, (float)Got(5006)["angle"], 1);
 
@@ -136,9 +136,18 @@ public class OnlineGameTests : ClientTest
 		JsonObject shot = Got(5002, d => d["hit"] != null);
 		Assert.Equal(MyId, (string)shot["userId"]);
 		Assert.NotNull(shot["simulation"]["movements"][0]);
+		// The end of turn reports where the shot left the balls and which went in.
+		Until(() => Game.game.TurnData.turnState == TurnState.WAITING_END, 30);
+		var after = Game.game.table.ballPositions;
+		var inBalls = Game.game.table.Balls.Where(b => b.inHole && b.ballId != 0).Select(b => b.ballId).ToList();
+		Assert.False(after.Any(b => b.ballId == 0 && b.x == ball.x && b.z == ball.z));
 		Got(5004, d => (int)d["turnPrint"]["turnId"] > turnId);
 		lock (server.Sync)
-			Assert.NotEqual(ball.x, (float)ServerTable.positions.First(b => (int)b["ballId"] == 0)["x"], 1);
+		{
+			Assert.Equal(after.Select(b => b.ballId), ServerTable.positions.Select(b => (int)b["ballId"]));
+			Assert.All(after, b => Assert.Equal(b.x, (float)ServerTable.positions.First(p => (int)p["ballId"] == b.ballId)["x"], 0.5f));
+			Assert.Equal(inBalls, ServerTable.inBalls);
+		}
 	}
 
 	[Fact]
@@ -199,6 +208,7 @@ public class OnlineGameTests : ClientTest
 	{
 		LoginAsGuest();
 		string id = MyId;
+		Host.Run(0.5f); // the lobby's sends go out before the socket closes
 		Host.Quit();
 		lock (server.Sync)
 			ServerUser(id).level = 2;
