@@ -23,7 +23,7 @@ public class Program
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Add(line); lines.CompleteAdding(); }) { IsBackground = true }.Start();
 		Stopwatch clock = Stopwatch.StartNew();
-		double next = 0, resume = 0;
+		double next = 0, resume = 0, last = 0;
 		while (true)
 		{
 			while (clock.Elapsed.TotalSeconds >= resume && lines.TryTake(out string line))
@@ -40,8 +40,11 @@ public class Program
 				Host.Quit();
 				return;
 			}
-			Host.Frame(1f / 60f);
-			next += 1.0 / 60;
+			// As Unity's deltaTime: the real time since the last frame (at most a third of a second), so game time keeps up with the clock when frames are slow.
+			double now = clock.Elapsed.TotalSeconds;
+			Host.Frame((float)Math.Min(now - last, 1.0 / 3));
+			last = now;
+			next = Math.Max(next + 1.0 / 60, now);
 			int ms = (int)(next * 1000 - clock.ElapsedMilliseconds);
 			if (ms > 0)
 				Thread.Sleep(ms);
