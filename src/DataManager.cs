@@ -393,8 +393,6 @@ public class DataManager : MonoBase
 
     public void SetMyUserLevel(int level, string levelGroup, long exp)
     {
-        if (level > myUserData.level)
-            DisplayManager.instance.ShowLevelUpPopup();
         myUserData.level = level;
         myUserData.levelGroup = levelGroup;
         myUserData.exp = exp;

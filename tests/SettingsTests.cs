@@ -222,9 +222,7 @@ public class SettingsTests : ClientTest
 	public void LevelUp()
 	{
 		Login();
-		DataManager.instance.SetMyUserLevel(DataManager.instance.myUserData.level, "ROOKIE", 10);
-		Assert.Null(DisplayManager.instance.levelUpPopup);
-		DataManager.instance.SetMyUserLevel(DataManager.instance.myUserData.level + 1, "ROOKIE", 0);
+		Host.Click(Lobby + "/LevelUpButton");
 		Until(() => Active(Popups + "LevelUpPopupM/CollectButton"));
 		Host.Click(Popups + "LevelUpPopupM/CollectButton");
 		Until(() => DisplayManager.instance.levelUpPopup == null && !Active(Popups + "LevelUpPopupM"));

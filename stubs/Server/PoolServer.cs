@@ -87,7 +87,20 @@ namespace Server
 			listener = new TcpListener(IPAddress.Loopback, tcpPort);
 			listener.Start();
 			new Thread(AcceptLoop) { IsBackground = true }.Start();
+			new Thread(KeepAlive) { IsBackground = true }.Start();
 			StartHttp();
+		}
+
+		// Every connection gets a message at least every 3 s, a command the client reads past, so its
+		// 10 s receive timeout never fires while it waits (on the welcome view, during a long shot).
+		void KeepAlive()
+		{
+			while (running)
+			{
+				Thread.Sleep(3000);
+				lock (Sync)
+					foreach (Conn c in conns.ToArray()) Send(c, 0, "keepAlive", new JsonObject());
+			}
 		}
 
 		public void Stop()
