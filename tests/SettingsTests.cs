@@ -192,13 +192,12 @@ public class SettingsTests : ClientTest
 		Escape();
 		Assert.Null(DisplayManager.instance.settingsPopup);
 		Until(() => !Active(Settings));
-		DisplayManager.instance.ShowTableUI();
-		Escape();
-		Assert.Equal(StringConstants.CONFIRMATION_LEAVE_TABLE, Label(Info + "/StaticInfoText"));
+		Host.Click(Lobby + "/PlayNowButton");
+		Until(() => Game.isOfflineGame && Active("UI Root/TableUIM"));
+		Escape(); // practice is left at once, an online game asks first (LeaveMidGame)
+		Until(() => Active(Lobby) && !Active("UI Root/TableUIM") && !Game.isOfflineGame);
 		Assert.Null(DisplayManager.instance.settingsPanel);
 		Assert.False(Application.quitRequested);
-		DisplayManager.instance.HideTableUI();
-		DisplayManager.instance.HideInfoPopup();
 		Escape();
 		Assert.True(Application.quitRequested);
 	}
