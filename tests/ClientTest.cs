@@ -58,6 +58,12 @@ public abstract class ClientTest : IDisposable
 		Assert.True(Host.RunUntil(condition, seconds), "condition not met in time; screen:\n" + Host.Screen());
 	}
 
+	// The mouse over a point of the table, seen from the main camera (1280×720, looking down on it).
+	protected static void MouseAt(float x, float z, bool down)
+	{
+		Host.SetMouse((x / 27.73f + 1) * 640, ((z + 3.6f) / 15.6f + 1) * 360, down);
+	}
+
 	protected static string Label(string path)
 	{
 		return GameObject.Find(path).GetComponent<UILabel>().text;

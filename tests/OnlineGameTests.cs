@@ -95,10 +95,9 @@ public class OnlineGameTests : ClientTest
 		Assert.True(Game.isMyTurn);
 	}
 
-	// The mouse over a point of the table (the main camera looks down on it).
 	static void Mouse(float x, float z, bool down)
 	{
-		Host.SetMouse((x / 27.73f + 1) * 640, ((z + 3.6f) / 15.6f + 1) * 360, down);
+		MouseAt(x, z, down);
 		Host.Run(0.1f);
 	}
 

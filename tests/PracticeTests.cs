@@ -15,10 +15,10 @@ public class PracticeTests : ClientTest
 			&& ConnectionManager.instance.IsInvoking("onCommandTimerTick"));
 	}
 
-	// The mouse at a table point, seen from the main camera (1280×720), held down or not; one frame each.
+	// One frame each.
 	static void Mouse(float x, float z, bool down)
 	{
-		Host.SetMouse((x / 27.73f + 1) * 640, ((z + 3.6f) / 15.6f + 1) * 360, down);
+		MouseAt(x, z, down);
 		Host.Frame();
 	}
 

@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.Json.Nodes;
 using Server;
 using UnityEngine;
@@ -14,7 +12,6 @@ public class ShopTests : ClientTest
 	string Login()
 	{
 		LoginAsGuest();
-		Until(() => DataManager.instance.chipDatas != null); // the products, fetched after the login
 		return DataManager.instance.myUserData.userId;
 	}
 
@@ -205,27 +202,17 @@ public class ShopTests : ClientTest
 
 public class ShopOpponentTests : ClientTest
 {
-	// The other player over TCP, as a client speaks: one DataPackage per message, ended by '\0'.
-	static void Send(NetworkStream s, int command, string data)
-	{
-		byte[] b = Encoding.UTF8.GetBytes(new JsonObject { ["command"] = command, ["compressed"] = false, ["data"] = data }.ToJsonString() + "\0");
-		s.Write(b, 0, b.Length);
-	}
-
 	[Fact]
 	public void BoosterUseSeenByOpponent()
 	{
 		LoginAsGuest();
-		using var other = new TcpClient("127.0.0.1", tcpPort);
-		var s = other.GetStream();
-		Send(s, 1000, "{\"uid\":\"0\",\"type\":2}");
-		Until(() => { lock (server.Sync) return server.Users.Count == 2; });
-		Send(s, 8001, "{\"packetId\":\"SPEED_STRIKE_5\"}");
-		Send(s, 1003, "{\"roomId\":" + DataManager.instance.roomDatas[DisplayManager.instance.lobby.currentRoomIndex].roomId + "}");
+		using ProtocolClient other = ProtocolClient.Guest(tcpPort);
+		other.Send(8001, new JsonObject { ["packetId"] = "SPEED_STRIKE_5" });
+		other.Send(1003, new JsonObject { ["roomId"] = DataManager.instance.roomDatas[DisplayManager.instance.lobby.currentRoomIndex].roomId });
 		Until(() => { lock (server.Sync) return server.Queues.Values.Any(q => q.Count == 1); });
 		Host.Click(Lobby + "/PlayNowButton");
 		Until(() => Game.game != null && Game.game.TurnData != null && !Game.isMyTurn && !Game.game.IsInvoking("checkTutorial"));
-		Send(s, 8002, "{\"boosterId\":\"SPEED_STRIKE\"}");
+		other.Send(8002, new JsonObject { ["boosterId"] = "SPEED_STRIKE" });
 		Until(() => Game.game.table.opponentCue.speedBooster);
 		Assert.False(Game.game.table.myCue.speedBooster);
 		Until(() => DisplayManager.instance.messagePanel?.messageText.text == Localization.Get("Boosters.SPEED_STRIKE"));
