@@ -35,7 +35,7 @@ public class Program
 				}
 				resume = clock.Elapsed.TotalSeconds + Command(line);
 			}
-			if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= resume)
+			if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= resume || Application.quitRequested)
 			{
 				Host.Quit();
 				return;

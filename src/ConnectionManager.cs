@@ -148,7 +148,6 @@ public class ConnectionManager : MonoBase
 		base.OnApplicationQuit();
 		StopPingTimer();
 		SocketThread.ReadEnable = false;
-		lock(commandPool) commandPool.Clear();
 		socket.Close();
 		socket = null;
 		UnityEngine.Debug.Log("Appquit");

@@ -2,7 +2,9 @@ using UnityEngine;
 using JsonFx.Json;
 
 #if UNITY_WEBPLAYER
+using ModestTree.Util.Debugging;
 #elif UNITY_WEBGL
+using ModestTree.Util.Debugging;
 #endif
 
 public class DisplayManager : MonoBase

@@ -85,7 +85,7 @@ public class Game : EventDispatcher
 		get {
 			// True only in non-friend BLACK_HOLE rooms when no pocket is chosen yet and the
 			// current player has only the black ball left.
-			return (!isFriendChallenge) && DisplayManager.instance.lobby.currentRoomData.rules == (int)RuleType.BLACK_HOLE && table.selectedPocketId < 0 && game.isOnlyBlackBallRemained();
+			return (!isFriendChallenge) && DisplayManager.instance.lobby.currentRoomData.rules == RuleType.BLACK_HOLE && table.selectedPocketId < 0 && game.isOnlyBlackBallRemained();
 		}
 	}
 	
@@ -95,6 +95,7 @@ public class Game : EventDispatcher
 		gameId = -1;
 		// A room id of -1 marks a friend challenge, which skips pocket selection.
 		isFriendChallenge = cmd.roomId == -1;
+		table.myCue.ChangeCueSprite(DataManager.instance.selectedCue.cueId);
 	}
 	
 	public void reset() {

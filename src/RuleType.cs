@@ -1,7 +1,7 @@
 /// <summary>
 /// A room's rules value; 0 is the plain 8-ball game.
 /// </summary>
-public enum RuleType
+public class RuleType
 {
-	BLACK_HOLE = 1
+	public const int BLACK_HOLE = 1;
 }

@@ -36,12 +36,22 @@ public class TableUI : MonoBase
 		return players.Find(p => p.userId == userId);
 	}
 
+	/// <summary>
+	/// The local player takes the first profile, as in the start and end popups.
+	/// </summary>
 	public void updatePlayerProfile(UserData[] users)
 	{
-		for (int i = 0; i < players.Count && i < users.Length; i++)
+		UserData[] ordered = (UserData[])users.Clone();
+		int me = System.Array.FindIndex(users, u => u.userId == DataManager.instance.myUserData.userId);
+		if (me > 0)
+		{
+			ordered[me] = users[0];
+			ordered[0] = users[me];
+		}
+		for (int i = 0; i < players.Count && i < ordered.Length; i++)
 		{
 			players[i].IsInGame = true;
-			players[i].UpdateUserData(users[i]);
+			players[i].UpdateUserData(ordered[i]);
 		}
 	}
 
@@ -66,8 +76,10 @@ public class TableUI : MonoBase
 		DisplayManager.instance.ShowMessagePanel(Localization.Get("Boosters." + boosterType));
 	}
 
+	// The used booster's button stays off until playing is enabled again.
 	private void useBooster(BoosterType boosterType)
 	{
+		boosterButtons[(int)boosterType - 1].isEnabled = false;
 		ConnectionManager.Send(new UseBoosterCmdOut(boosterType), false, false);
 	}
 

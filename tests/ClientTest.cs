@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Server;
 using UnityEngine;
@@ -91,6 +93,9 @@ public abstract class ClientTest : IDisposable
 		Host.Quit();
 		server?.Stop();
 		Thread.Sleep(100);
+		// Commands still queued from this connection are dropped, so the next test's client starts with none.
+		ArrayList pool = (ArrayList)typeof(ConnectionManager).GetField("commandPool", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		lock (pool) pool.Clear();
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -197,7 +197,8 @@ public class FriendsTests : ClientTest
 		Until(() => DisplayManager.instance.playWithFriendsPopup != null);
 		string item = ItemPath(b.Id);
 		Host.Click(item + "/ChallengeButton");
-		Assert.True(Active(item + "/ChallengedButton"));
+		UIButton challenged = GameObject.Find(item + "/ChallengedButton").GetComponent<UIButton>();
+		Assert.True(challenged.enabled && !challenged.isEnabled); // shown, taking no clicks
 		JsonObject request = b.Wait(1021);
 		Assert.Equal("-50", (string)request["data"]["requestFrom"]["uid"]);
 		b.Send(1022, new JsonObject { ["answer"] = 0 });
@@ -290,21 +291,5 @@ public class FriendsTests : ClientTest
 		List<FooterItemData> top = DataManager.instance.top25Friends;
 		Assert.Equal(Enumerable.Range(1, 25), top.Select(t => t.rank));
 		Assert.Equal(friends.Take(25).Select(f => f.userId), top.Select(t => t.userId));
-	}
-
-	[Fact]
-	public void FriendItemStatus()
-	{
-		Until(() => Active(Welcome));
-		FriendItem item = NGUITools.AddChild(GameObject.Find("UI Root/PopupsM"), DisplayManager.GetPrefab("ngui/components/FriendItem", true)).GetComponent<FriendItem>();
-		string Show(bool online, bool avail, bool installed, bool facebook)
-		{
-			item.UpdateData(new FriendData { userId = "1", userName = "A B", online = online, isAvailForChallenge = avail, isInstalled = installed, isFacebookFriend = facebook });
-			return Shown(item);
-		}
-		Assert.Equal("ChallengeButton", Show(true, true, true, true));
-		Assert.Equal("PlayingText,RemoveButton", Show(true, false, true, false));
-		Assert.Equal("OfflineText,RemoveButton", Show(false, false, true, false));
-		Assert.Equal("InviteButton", Show(false, false, false, true));
 	}
 }

@@ -158,6 +158,16 @@ public class OnlineGameTests : ClientTest
 		Table table = Game.game.table;
 		peer.Send(5006, new JsonObject { ["angle"] = 30 });
 		Until(() => Mathf.Abs(table.opponentCue.transform.eulerAngles.y - 30) < 1);
+		peer.Send(5006, new JsonObject { ["angle"] = 200 });
+		Until(() => Mathf.Abs(table.opponentCue.transform.eulerAngles.y - 200) < 1);
+		// From 200° to 10° the cue takes the shorter way, through 0°.
+		peer.Send(5006, new JsonObject { ["angle"] = 10 });
+		Until(() =>
+		{
+			float y = table.opponentCue.transform.eulerAngles.y;
+			Assert.True(y > 199 || y < 11, "the cue turned the long way: " + y);
+			return Mathf.Abs(y - 10) < 1;
+		});
 		peer.Send(5008, new JsonObject { ["spin"] = new JsonObject { ["x"] = 0.5, ["y"] = -0.5 } });
 		Until(() => DisplayManager.instance.tableUI.spinInteraction.Spin == new Vector3(0.5f, -0.5f, 0));
 		peer.Send(5007, new JsonObject { ["position"] = new JsonObject { ["x"] = -7, ["z"] = 1 } });
@@ -185,11 +195,14 @@ public class OnlineGameTests : ClientTest
 	{
 		Login();
 		Meet(true);
-		PeerEnds((int)FaulType.WHITE_BALL_IN, null, 0);
+		// Cue ball and black in on the break: the turn passes with that foul, both balls come back, ball in hand.
+		PeerEnds((int)FaulType.OPENING_WHITE_BLACK_IN, null, 0, 8);
 		Assert.True(Game.isMyTurn);
-		Assert.Equal(string.Format(StringConstants.FAUL_TYPE_MESSAGES[1], Him, Me), Message);
+		Assert.Equal(string.Format(StringConstants.FAUL_TYPE_MESSAGES[7], Him, Me), Message);
 		Assert.Equal(HitType.BALL_HAND, Game.game.table.freeBall.hitType);
-		Assert.True(Game.game.table.freeBall.visible && !Table.whiteBall.inHole);
+		Assert.True(Game.game.table.freeBall.visible && !Table.whiteBall.inHole && !Game.game.table.Balls[8].inHole);
+		lock (server.Sync)
+			Assert.True(ServerTable.playing && !ServerTable.inBalls.Contains(8));
 
 		// Each foul of the next turn names the right players; the turn player is the client.
 		for (int f = 0; f < 8; f++)
@@ -213,7 +226,7 @@ public class OnlineGameTests : ClientTest
 			ServerUser(id).level = 2;
 		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
 		Login();
-		Assert.Equal((int)RuleType.BLACK_HOLE, DisplayManager.instance.lobby.currentRoomData.rules);
+		Assert.Equal(RuleType.BLACK_HOLE, DisplayManager.instance.lobby.currentRoomData.rules);
 		Meet(true);
 		// The peer's first ball gives it the stripes; then all but the black and the 15 are in.
 		PeerEnds(-1, null, 9);
@@ -248,6 +261,8 @@ public class OnlineGameTests : ClientTest
 		lock (server.Sync)
 			ServerUser(MyId).exp = 60;
 		Meet(true);
+		// The peer pots a stripe on the break, then the black before its stripes: the client wins.
+		PeerEnds(-1, null, 9);
 		PeerEnds(-1, null, 8);
 		Until(() => DisplayManager.instance.gameEndPopup != null);
 		GameEndPopup end = DisplayManager.instance.gameEndPopup;
@@ -302,7 +317,9 @@ public class OnlineGameTests : ClientTest
 	public void Chat()
 	{
 		Login();
-		Meet();
+		Meet(true);
+		// In the second seat too, the local player has the first profile, where balloon 1 points.
+		Assert.Same(DisplayManager.instance.tableUI.players[0], DisplayManager.instance.tableUI.getProfile(MyId));
 		Host.Click(TableUI + "/ChatButton");
 		Host.Click(Host.PathOf(DisplayManager.instance.chatPanel.gameObject) + "/ChatItem3");
 		Assert.Null(DisplayManager.instance.chatPanel);
@@ -337,6 +354,9 @@ public class OnlineGameTests : ClientTest
 	{
 		server.Config["timeForFpsLog"] = 2;
 		Login();
+		// The client asked for its config as it started, maybe before the server's was set: it asks again.
+		DataManager.instance.getConfigData();
+		Until(() => DataManager.CONFIG.timeForFpsLog == 2);
 		Meet();
 		Until(() => { lock (server.Sync) return server.FpsLogs.Count > 0; });
 		lock (server.Sync)
@@ -382,7 +402,7 @@ public class OnlineGameTests : ClientTest
 		Assert.False(game.isSelectingPocket);
 		RoomData room = DisplayManager.instance.lobby.currentRoomData;
 		int rules = room.rules;
-		room.rules = (int)RuleType.BLACK_HOLE;
+		room.rules = RuleType.BLACK_HOLE;
 		Assert.True(game.isSelectingPocket);
 		game.playingEnabled = false;
 		game.playingEnabled = true;

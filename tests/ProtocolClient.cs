@@ -25,26 +25,25 @@ public class ProtocolClient : IDisposable
 		new Thread(Read) { IsBackground = true }.Start();
 	}
 
-	/// <summary>Logs in a new guest (uid "0") or the given user id.</summary>
-	public static ProtocolClient Guest(int port, string uid = "0")
+	/// <summary>Logs in a new guest (uid "0").</summary>
+	public static ProtocolClient Guest(int port)
 	{
 		ProtocolClient c = new ProtocolClient(port);
-		c.LogIn(new JsonObject { ["uid"] = uid, ["type"] = 2 });
+		c.LogIn(new JsonObject { ["uid"] = "0", ["type"] = 2 });
 		return c;
 	}
 
 	/// <summary>Logs in a Facebook user: the login hash over HTTP, then the login with its Facebook data.</summary>
-	public static ProtocolClient Facebook(int port, int httpPort, string uid, string name, params string[] friendIds)
+	public static ProtocolClient Facebook(int port, int httpPort, string uid, string name)
 	{
 		string token = "token-" + uid;
 		string answer = new HttpClient().PostAsync("http://127.0.0.1:" + httpPort + "/login_hash",
 			new FormUrlEncodedContent(new Dictionary<string, string> { ["uid"] = uid, ["access_token"] = token })).Result.Content.ReadAsStringAsync().Result;
-		JsonArray friends = new JsonArray(friendIds.Select(f => (JsonNode)new JsonObject { ["id"] = f, ["name"] = "Friend " + f }).ToArray());
 		ProtocolClient c = new ProtocolClient(port);
 		c.LogIn(new JsonObject
 		{
 			["uid"] = uid, ["name"] = name, ["secret"] = (string)JsonNode.Parse(answer)["hash"], ["type"] = 2, ["accessToken"] = token,
-			["facebookData"] = new JsonObject { ["firstName"] = name.Split(' ')[0], ["locale"] = "en_US", ["installedFriends"] = friends }
+			["facebookData"] = new JsonObject { ["firstName"] = name.Split(' ')[0], ["locale"] = "en_US", ["installedFriends"] = new JsonArray() }
 		});
 		return c;
 	}

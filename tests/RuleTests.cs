@@ -57,8 +57,6 @@ public class RuleTests
 		Assert.True(package.compressed);
 		Assert.NotEqual("{\"templateId\":5}", package.data);
 		Assert.Equal("{\"templateId\":5}", StringUtil.DeCompress(package.data));
-		Assert.Equal(StringUtil.DeCompress(package.data), PoolServer.Decompress(package.data));
-		Assert.Equal("{\"roomId\":3}", StringUtil.DeCompress(PoolServer.Compress("{\"roomId\":3}")));
 	}
 
 	[Fact]

@@ -221,7 +221,7 @@ public class SettingsTests : ClientTest
 	public void LevelUp()
 	{
 		Login();
-		Host.Click(Lobby + "/LevelUpButton");
+		DisplayManager.instance.ShowLevelUpPopup();
 		Until(() => Active(Popups + "LevelUpPopupM/CollectButton"));
 		Host.Click(Popups + "LevelUpPopupM/CollectButton");
 		Until(() => DisplayManager.instance.levelUpPopup == null && !Active(Popups + "LevelUpPopupM"));
@@ -241,6 +241,7 @@ public class SettingsTests : ClientTest
 		Host.Click(Lobby + "/FullScreenButton");
 		Host.Frame();
 		Assert.False(Screen.fullScreen);
+		Assert.Equal(1280, Screen.width);
 		Assert.Equal(1f, ui.orthographicSize);
 		Assert.Equal(15.6f, Camera.main.orthographicSize);
 	}

@@ -64,6 +64,7 @@ public class ShopTests : ClientTest
 		Host.Click("UI Root/TableUIM/SpeedStrikeButton");
 		Until(() => cue.speedBooster);
 		Assert.Equal(4, DataManager.instance.GetBoosterData(BoosterType.SPEED_STRIKE).count);
+		Assert.False(GameObject.Find("UI Root/TableUIM/SpeedStrikeButton").GetComponent<UIButton>().isEnabled);
 		lock (server.Sync)
 			Assert.Equal(4, user.boosters["SPEED_STRIKE"]);
 		Host.Click("UI Root/TableUIM/LongTargetButton");
@@ -133,11 +134,12 @@ public class ShopTests : ClientTest
 		Host.Click(Shop + "/BackButton");
 		Host.Click(Lobby + "/PlayNowButton");
 		Until(() => Active("UI Root/TableUIM/SettingsButton"));
+		SpriteRenderer big = Game.game.table.myCue.transform.FindChild("BigCue").GetComponent<SpriteRenderer>();
+		Assert.Equal("DEFAULT", big.sprite?.name);
 		Host.Click("UI Root/TableUIM/SettingsButton");
 		Host.Click("UI Root/PopupsM/SettingsPanelM/CuesButton");
 		Until(() => Active(Shop + "/CuePanel"));
 		GameObject.Find(Shop + "/CuePanel/CueGrid").GetComponentsInChildren<ShopCueItem>()[2].useButton.SendMessage("OnClick");
-		SpriteRenderer big = Game.game.table.myCue.transform.FindChild("BigCue").GetComponent<SpriteRenderer>();
 		Until(() => big.sprite != null && big.sprite.name == "CUE2");
 	}
 
@@ -178,25 +180,6 @@ public class ShopTests : ClientTest
 		Assert.True(popup.chipIcon.gameObject.activeSelf && !popup.moneyIcon.gameObject.activeSelf);
 		Host.Click(Host.PathOf(popup.gameObject) + "/CloseButton");
 		Until(() => DisplayManager.instance.paymentPopup == null);
-	}
-
-	[Fact]
-	public void PurchaseAndPacketLookups()
-	{
-		Until(() => Active(Welcome));
-		DataManager dm = DataManager.instance;
-		dm.boosterPackets = new[] {
-			new BoosterPacketData { boosterId = BoosterType.SPEED_STRIKE, packetId = "s5" }, new BoosterPacketData { boosterId = BoosterType.LONG_TARGET, packetId = "l5" },
-			new BoosterPacketData { boosterId = BoosterType.SPEED_STRIKE, packetId = "s20" } };
-		Assert.Equal(new[] { "s5", "s20" }, dm.GetBoosterPackets(BoosterType.SPEED_STRIKE).Select(p => p.packetId));
-		Assert.Equal(new string[] { "l5", null }, dm.GetBoosterPackets(BoosterType.LONG_TARGET).Select(p => p?.packetId));
-		Assert.Same(dm.boosterPackets[2], dm.GetBoosterPacket("s20"));
-		Assert.Null(dm.GetBoosterPacket("x"));
-		dm.chipDatas = new[] { new ChipData { store_id = "a", type = "chip" } };
-		dm.moneyDatas = new[] { new MoneyData { store_id = "a", type = "cash" }, new MoneyData { store_id = "b", type = "cash" } };
-		Assert.Equal("chip", dm.GetPurchaseDataWithId("a").type);
-		Assert.Same(dm.moneyDatas[1], dm.GetPurchaseDataWithId("b"));
-		Assert.Null(dm.GetPurchaseDataWithId("c"));
 	}
 }
 

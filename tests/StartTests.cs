@@ -85,6 +85,10 @@ public class StartTests : ClientTest
 		Assert.Contains(room.minLevel.ToString(), Label(Lobby + "/PlayNowButton/LevelText"));
 		Assert.True(room.minLevel > DataManager.instance.myUserData.level);
 		Assert.False(GameObject.Find(Lobby + "/PlayNowButton").GetComponent<UIButton>().isEnabled);
+		// A disabled button takes no click.
+		Host.Click(Lobby + "/PlayNowButton");
+		Host.Run(0.5f);
+		Assert.True(Active(Lobby) && !Game.isOfflineGame && DisplayManager.instance.shopPopup == null);
 	}
 
 	[Fact]

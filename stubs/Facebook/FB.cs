@@ -14,7 +14,7 @@ namespace Facebook
 	public delegate void InitDelegate();
 	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate(FBResult result);
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 }
 
 public class FBResult

@@ -1,4 +1,5 @@
 // Stand-in for the JPGEncoder script (not available here): the texture's pixels are encoded as JPEG by SkiaSharp.
+// With no renderer, ReadPixels reads nothing, so a screenshot's picture stays blank.
 using SkiaSharp;
 using UnityEngine;
 
@@ -9,9 +10,16 @@ public class JPGEncoder
 
 	public JPGEncoder(Texture2D texture, float quality)
 	{
+		Color[] pixels = texture.GetPixels();
 		using (SKBitmap bitmap = new SKBitmap(texture.width, texture.height))
 		{
-			bitmap.Erase(SKColors.White);
+			// Unity's rows run from the bottom up.
+			for (int y = 0; y < texture.height; y++)
+				for (int x = 0; x < texture.width; x++)
+				{
+					Color c = pixels[(texture.height - 1 - y) * texture.width + x];
+					bitmap.SetPixel(x, y, new SKColor((byte)(c.r * 255), (byte)(c.g * 255), (byte)(c.b * 255), (byte)(c.a * 255)));
+				}
 			using (SKData data = bitmap.Encode(SKEncodedImageFormat.Jpeg, (int)quality))
 				bytes = data.ToArray();
 		}

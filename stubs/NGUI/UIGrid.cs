@@ -3,14 +3,11 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
-	// Active children in order: along a row (or a column when Vertical), a new line after maxPerLine (0 = one line).
+	// Active children in order: along a row, a new line after maxPerLine (0 = one line).
 	public void Reposition()
 	{
 		int x = 0, y = 0;
@@ -19,7 +16,7 @@ public class UIGrid : MonoBehaviour
 			Transform t = transform.GetChild(i);
 			if (!t.gameObject.activeSelf) continue;
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
+			t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, z);
 			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; y++; }
 		}
 	}

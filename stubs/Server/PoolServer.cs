@@ -14,7 +14,7 @@ namespace Server
 {
 	public class User
 	{
-		public string id, name, country = "", selectedCue = "DEFAULT", facebookToken;
+		public string id, name, country = "", selectedCue = "DEFAULT";
 		public long chips = 1000, money = 10, exp, lastSeen;
 		public int level = 1, userType;
 		public long gameCount, winCount, winStraight, gameTime;

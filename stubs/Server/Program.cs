@@ -21,6 +21,9 @@ namespace Server
 			{
 				if (line.Trim().Length > 0) server.Operator(line.Trim());
 			}
+			// Once its console input ends (started in the background), it runs until it is stopped.
+			if (line == null)
+				System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 			server.Stop();
 			return 0;
 		}

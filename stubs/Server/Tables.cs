@@ -15,7 +15,7 @@ namespace Server
 		public long[] scores = new long[2];
 		public bool[] playAgain = new bool[2];
 		public int turn; // index of the player in turn
-		public bool playing;
+		public bool playing, opening; // opening: the turn in play is the break
 		public long startTime;
 		public List<int> inBalls = new List<int>();
 		public JsonArray positions;
@@ -26,7 +26,7 @@ namespace Server
 	public partial class PoolServer
 	{
 		public const int FAUL_NONE = -1;
-		public int TurnTime = 30, StartTime = 3;
+		public int TurnTime = 30;
 		public readonly Dictionary<int, List<User>> Queues = new Dictionary<int, List<User>>();
 		long tableCount;
 
@@ -127,6 +127,7 @@ namespace Server
 		void Turn(Table t, int faul, string hitType)
 		{
 			t.turnId++;
+			t.opening = hitType == "OPENING";
 			User p = t.players[t.turn];
 			JsonObject turn = new JsonObject
 			{
@@ -155,6 +156,13 @@ namespace Server
 			if (body["positions"] is JsonArray pos && pos.Count > 0) t.positions = (JsonArray)pos.DeepClone();
 			foreach (int b in pocketed) if (b != 0 && !t.inBalls.Contains(b)) t.inBalls.Add(b);
 			int me = t.turn, group = t.groups[me];
+			// The black pocketed on the break is a foul, not the end: it goes back on its spot (and a pocketed cue ball on its own) for the next shot.
+			if (t.opening && pocketed.Remove(8))
+			{
+				t.inBalls.Remove(8);
+				foreach (int b in pocketed.Contains(0) ? new[] { 0, 8 } : new[] { 8 })
+					if (!t.positions.Any(p => (int)p["ballId"] == b)) t.positions.Add(new JsonObject { ["ballId"] = b, ["x"] = RACK[b, 1], ["z"] = RACK[b, 2] });
+			}
 			if (pocketed.Contains(8))
 			{
 				bool cleared = group != 0 && Enumerable.Range(group < 0 ? 1 : 9, 7).All(t.inBalls.Contains);

@@ -11,7 +11,7 @@ using Unibill;
 
 namespace Unibill
 {
-	public enum UnibillState { SUCCESS, CRITICAL_ERROR }
+	public enum UnibillState { SUCCESS }
 
 	public class PurchaseEvent
 	{

@@ -20,6 +20,7 @@ namespace UnityEngine
 		internal void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
+		public Color[] GetPixels() { return pixels; }
 
 		// Only the size of a PNG or JPEG is read; a picture that is neither is Unity's 8x8 stand-in.
 		internal static Texture2D FromImage(byte[] b)

@@ -27,14 +27,14 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool isEnabled = true;
+		bool mEnabled = true;
 		public bool enabled
 		{
-			get { return isEnabled; }
+			get { return mEnabled; }
 			set
 			{
-				if (value == isEnabled) return;
-				isEnabled = value;
+				if (value == mEnabled) return;
+				mEnabled = value;
 				var mb = this as MonoBehaviour;
 				if (mb == null || !mb.awoken || destroyed || !go.activeInHierarchy) return;
 				if (value) Runtime.Enable(mb); else Runtime.Call(mb, "OnDisable");

@@ -10,7 +10,7 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		static string nextName, lastText;
+		static string nextName;
 		static int nextId;
 		internal static readonly System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
 		internal static void BeginFrame() { nextId = 0; shown.Clear(); }

@@ -14,8 +14,6 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<int, Action> levels = new Dictionary<int, Action>();
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-		// When true, RunUntil keeps game time from running ahead of real time (network replies and timers agree).
-		public static bool Paced = true;
 
 		static Host()
 		{
@@ -52,7 +50,9 @@ namespace UnityEngine
 				if (t >= maxSeconds) return false;
 				Frame();
 				t += 1f / 60f;
-				if (Paced) { int ms = (int)(t * 1000 - clock.ElapsedMilliseconds); if (ms > 0) Thread.Sleep(ms); }
+				// Game time is kept from running ahead of real time, so network replies and timers agree.
+				int ms = (int)(t * 1000 - clock.ElapsedMilliseconds);
+				if (ms > 0) Thread.Sleep(ms);
 			}
 			return true;
 		}
@@ -80,11 +80,18 @@ namespace UnityEngine
 				if (Walk(c, parts, i + 1) is Transform found) return found;
 			return null;
 		}
-		public static void Press(string path) { Target(path).SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver); }
-		public static void Release(string path) { Target(path).SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); }
-		public static void Click(string path)
+		// As NGUI, a disabled button (its collider off) takes no press or click.
+		static GameObject Clickable(string path)
 		{
 			var go = Target(path);
+			return go.components.Any(c => Is(c, "UIButton") && Equals(Get(c, "isEnabled"), false)) ? null : go;
+		}
+		public static void Press(string path) { Clickable(path)?.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver); }
+		public static void Release(string path) { Clickable(path)?.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver); }
+		public static void Click(string path)
+		{
+			var go = Clickable(path);
+			if (go == null) return;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

@@ -142,7 +142,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -160,14 +159,13 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2), AllLayers = -1;
+		public const int DefaultRaycastLayers = ~(1 << 2);
 		const float Slop = 0.005f;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly bool[] ignored = new bool[32 * 32];
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { ignored[a * 32 + b] = ignored[b * 32 + a] = ignore; }
-		public static bool GetIgnoreLayerCollision(int a, int b) { return ignored[a * 32 + b]; }
 
 		static bool Live(Collider c)
 		{
@@ -249,10 +247,8 @@ namespace UnityEngine
 		{
 			if (to == null || other == null) return;
 			object arg = other;
-			if (msg != "OnTriggerEnter") {
-				Rigidbody r1 = to.attachedRigidbody, r2 = other.attachedRigidbody;
-				arg = new Collision { collider = other, relativeVelocity = (r2 == null ? Vector3.zero : r2.velocity) - (r1 == null ? Vector3.zero : r1.velocity) };
-			}
+			if (msg != "OnTriggerEnter")
+				arg = new Collision { collider = other };
 			to.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
 			var rb = to.attachedRigidbody;
 			if (rb != null && rb.gameObject != to.gameObject) rb.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);

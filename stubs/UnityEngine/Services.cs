@@ -58,10 +58,16 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1280, height = 720, sleepTimeout;
-		public static bool fullScreen;
+		static bool mFullScreen;
+		// Leaving full screen brings back the windowed size, as a windowed player does.
+		public static bool fullScreen
+		{
+			get { return mFullScreen; }
+			set { if (!value) SetResolution(1280, 720, false); else mFullScreen = true; }
+		}
 		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-		internal static void Reset() { width = 1280; height = 720; fullScreen = false; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; mFullScreen = full; }
+		internal static void Reset() { SetResolution(1280, 720, false); }
 	}
 
 	public class Camera : Behaviour
@@ -110,13 +116,13 @@ namespace UnityEngine
 		public static string persistentDataPath = Path.GetTempPath();
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static string lastURL, lastEval;
+		public static string lastURL;
 		public static bool quitRequested;
-		internal static void Reset() { lastURL = lastEval = null; quitRequested = false; }
+		internal static void Reset() { lastURL = null; quitRequested = false; }
 
 		public static void LoadLevel(int index) { Debug.Log("Application.LoadLevel " + index); Runtime.levelToLoad = index; }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); lastURL = url; }
-		public static void ExternalEval(string script) { Debug.Log("Application.ExternalEval " + script); lastEval = script; }
+		public static void ExternalEval(string script) { Debug.Log("Application.ExternalEval " + script); }
 		public static void Quit() { Debug.Log("Application.Quit"); quitRequested = true; }
 	}
 
