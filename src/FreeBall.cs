@@ -30,8 +30,6 @@ public class FreeBall: MonoBase
 	void Awake ()
 	{
 		radius = BallBase.RADIUS;
-		// The ball's own constraints, given back whenever the ball is left.
-		tempConstraints = rigidbody.constraints;
 		
 		layerMask = 1 << LayerMask.NameToLayer("TablePlane")
 				| 1 << LayerMask.NameToLayer("Table")
