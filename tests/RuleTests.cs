@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using JsonFx.Json;
-using Server;
 using UnityEngine;
 using Xunit;
 
