@@ -32,7 +32,23 @@ public abstract class ClientTest : IDisposable
 		httpPort = FreePort();
 		if (startServer)
 			StartServer();
+		StartClient();
+	}
+
+	protected void StartClient()
+	{
 		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+	}
+
+	// Quits as the program does. The closed connection's read thread is given time to end first (it clears the read flag
+	// that every connection shares, so ending during the next start would stop that start's reads), and the commands
+	// still queued from it are dropped, so the next start begins with none.
+	protected static void Quit()
+	{
+		Host.Quit();
+		Thread.Sleep(200);
+		ArrayList pool = (ArrayList)typeof(ConnectionManager).GetField("commandPool", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		lock (pool) pool.Clear();
 	}
 
 	protected void StartServer()
@@ -90,12 +106,8 @@ public abstract class ClientTest : IDisposable
 	public virtual void Dispose()
 	{
 		Thread.Sleep(200);
-		Host.Quit();
+		Quit();
 		server?.Stop();
-		Thread.Sleep(100);
-		// Commands still queued from this connection are dropped, so the next test's client starts with none.
-		ArrayList pool = (ArrayList)typeof(ConnectionManager).GetField("commandPool", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		lock (pool) pool.Clear();
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -221,10 +221,10 @@ public class OnlineGameTests : ClientTest
 		LoginAsGuest();
 		string id = MyId;
 		Host.Run(0.5f); // the lobby's sends go out before the socket closes
-		Host.Quit();
+		Quit();
 		lock (server.Sync)
 			ServerUser(id).level = 2;
-		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+		StartClient();
 		Login();
 		Assert.Equal(RuleType.BLACK_HOLE, DisplayManager.instance.lobby.currentRoomData.rules);
 		Meet(true);

@@ -22,8 +22,8 @@ public class SettingsTests : ClientTest
 
 	void Restart()
 	{
-		Host.Quit();
-		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+		Quit();
+		StartClient();
 		Login();
 	}
 

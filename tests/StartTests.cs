@@ -28,8 +28,8 @@ public class StartTests : ClientTest
 		Assert.False(string.IsNullOrEmpty(Label(Lobby + "/RoomNameText")));
 
 		// The next start logs in the same guest.
-		Host.Quit();
-		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+		Quit();
+		StartClient();
 		LoginAsGuest();
 		Assert.Equal(id, DataManager.instance.myUserData.userId);
 	}
@@ -40,10 +40,10 @@ public class StartTests : ClientTest
 		LoginAsGuest();
 		string id = DataManager.instance.myUserData.userId;
 		Assert.False(Active("UI Root/PopupsM/DailyBonusPopupM(Clone)"));
-		Host.Quit();
+		Quit();
 		lock (server.Sync)
 			server.Users[id].lastSeen -= 2 * 24 * 3600;
-		Program.Start("127.0.0.1:" + tcpPort, "http://127.0.0.1:" + httpPort, dataDir);
+		StartClient();
 		LoginAsGuest();
 		Until(() => DisplayManager.instance.dailyBonusPopup != null);
 		DailyBonusPopup popup = DisplayManager.instance.dailyBonusPopup;
