@@ -108,10 +108,11 @@ public class CueScript : MonoBehaviour {
 	}
 	public void animateRotation(float angle)
 	{
-		// Takes the shorter way round either way, so 350 to 10 turns 20 degrees instead of 340.
-		if (angle-currentAngle > 180)
+		// Takes the shorter way round either way, so 350 to 10 turns 20 degrees instead of 340,
+		// however many turns currentAngle has gathered.
+		while (angle-currentAngle > 180)
 			angle-=360;
-		else if (currentAngle-angle > 180)
+		while (currentAngle-angle > 180)
 			angle+=360;
 		// Each tween step calls rotate with an absolute angle.
 		iTween.ValueTo(gameObject, iTween.Hash("from",currentAngle, "to",angle, "time",0.5f, "onupdatetarget",gameObject, "onupdate","rotate"));

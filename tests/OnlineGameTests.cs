@@ -168,6 +168,19 @@ public class OnlineGameTests : ClientTest
 			Assert.True(y > 199 || y < 11, "the cue turned the long way: " + y);
 			return Mathf.Abs(y - 10) < 1;
 		});
+		foreach (int angle in new[] { 180, 350 })
+		{
+			peer.Send(5006, new JsonObject { ["angle"] = angle });
+			Until(() => Mathf.Abs(table.opponentCue.transform.eulerAngles.y - angle) < 1);
+		}
+		// After more than a turn and a half one way, 350° to 0° is still the short +10°.
+		peer.Send(5006, new JsonObject { ["angle"] = 0 });
+		Until(() =>
+		{
+			float y = table.opponentCue.transform.eulerAngles.y;
+			Assert.True(y > 349 || y < 11, "the cue turned the long way: " + y);
+			return y < 1 || y > 359;
+		});
 		peer.Send(5008, new JsonObject { ["spin"] = new JsonObject { ["x"] = 0.5, ["y"] = -0.5 } });
 		Until(() => DisplayManager.instance.tableUI.spinInteraction.Spin == new Vector3(0.5f, -0.5f, 0));
 		peer.Send(5007, new JsonObject { ["position"] = new JsonObject { ["x"] = -7, ["z"] = 1 } });
