@@ -73,12 +73,12 @@ public class BallScript : BallBase
 	}
 
 	public void simulate(BallMovementData movementSimulation) {
-		// Movement frames are applied in FixedUpdate when their count equals this ball's
-		// FixedUpdateCount.
+		// Movement frames are applied in FixedUpdate once this ball's FixedUpdateCount reaches
+		// their count.
 		movements.AddRange(movementSimulation);
 		if(movementSimulation.Count > 0) {
 	 		MovementData lastMovement = movementSimulation.Get(movementSimulation.Count-1);
-			// A last frame older than the current count can never be applied, so it is logged.
+			// A last frame older than the current count arrives late, so it is logged.
 			if(lastMovement.count < FixedUpdateCount) {
 				Log.p(new object[] { "collision count:"+lastMovement.count +" "+FixedUpdateCount+" "+name});
 			}
@@ -93,9 +93,10 @@ public class BallScript : BallBase
 		// advance together.
 		if(Table.playPhase != PlayPhase.NOT_PLAYING) {
 			
-			if(movements.Count > 0) {
+			// Frames due by now are applied in order, so a late or repeated count cannot block the rest.
+			while(movements.Count > 0 && movements.Get(0).count <= FixedUpdateCount) {
 				MovementData mov = movements.Get(0);
-				if(mov.count == FixedUpdateCount) {
+				if(mov.count <= FixedUpdateCount) {
 					mov.WriteTo(this);
 					movements.RemoveAt(0);
 				}
@@ -114,7 +115,7 @@ public class BallScript : BallBase
 			// Maps height from MIN_FALL_Y to BALL_Y into 0 to 1; out-of-range values become 1.
 			float factor = (transform.position.y - MIN_FALL_Y)/(BALL_Y - MIN_FALL_Y);
 			factor = 0 > factor || factor > 1 ? 1 : factor;
-			transform.localScale = Vector3.Lerp(DEFAULT_LOCAL_SCALE, MIN_LOCAL_SCALE, factor);
+			transform.localScale = Vector3.Lerp(MIN_LOCAL_SCALE, DEFAULT_LOCAL_SCALE, factor);
 			ballEffects.transform.localScale = transform.localScale;
 			renderer.material.color = Color.Lerp(Color.grey, Color.white, transform.localScale.x);
 		}

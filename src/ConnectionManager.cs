@@ -175,6 +175,8 @@ public class ConnectionManager : MonoBase
 			if (commandPool.Count>0)
 			{
 				CommandObject commandObject = (CommandObject)commandPool[0];
+				// Taken off before it runs, so a handler that throws is not run again every frame.
+				commandPool.RemoveAt(0);
 				
 				if(commandObject.processFunction != null)
 				{
@@ -193,8 +195,6 @@ public class ConnectionManager : MonoBase
 				{
 					Log.w(commandObject.commandId," could not be processed");
 				}
-				
-				commandPool.RemoveAt(0);
 			}
 		}
 
@@ -318,12 +318,11 @@ public class ConnectionManager : MonoBase
 		ServerAdvancedCustomNotificationCmdIn serverAdvancedCustomNotificationCmdIn = (ServerAdvancedCustomNotificationCmdIn)cmd;
 		
 		DisplayManager.instance.ShowInfoPopup();
-		if (serverAdvancedCustomNotificationCmdIn.action != null) {
-			if (serverAdvancedCustomNotificationCmdIn.action.type == CustomNotificationActionData.NOTIFICATION_ACTION_TYPE.URL) {
+		// Only a URL action gets its button; any other notice gets a plain OK.
+		if (serverAdvancedCustomNotificationCmdIn.action != null && serverAdvancedCustomNotificationCmdIn.action.type == CustomNotificationActionData.NOTIFICATION_ACTION_TYPE.URL) {
 				urlCustomNotif = serverAdvancedCustomNotificationCmdIn.action.payload;
 				DisplayManager.instance.infoPopup.init (serverAdvancedCustomNotificationCmdIn.body, serverAdvancedCustomNotificationCmdIn.title, serverAdvancedCustomNotificationCmdIn.action.label, string.Empty,
 			                        string.Empty, OnUrlCustomNotificationClicked);
-			}
 		} else {
 			DisplayManager.instance.infoPopup.init (serverAdvancedCustomNotificationCmdIn.body, ButtonType.OK, serverAdvancedCustomNotificationCmdIn.title, null);
 		}
@@ -866,6 +865,8 @@ public class ConnectionManager : MonoBase
 	
 	
 	
+	private static Thread lastSendThread;
+	
 	public static void Send (DataClass command, bool encrypted = false, bool compressed = false)
 	{
 		if(Game.isOfflineGame)
@@ -875,7 +876,10 @@ public class ConnectionManager : MonoBase
 		
 		if(command != null)
 		{
-			Thread t = new Thread(new ThreadStart(() => { SendThread(command,encrypted,compressed); return; } )); 
+			// Each send thread waits for the one before it, so commands reach the server in the order sent.
+			Thread previous = lastSendThread;
+			Thread t = new Thread(new ThreadStart(() => { if(previous != null) previous.Join(); previous = null; SendThread(command,encrypted,compressed); return; } )); 
+			lastSendThread = t;
 			t.Start();
 		}
 		return;

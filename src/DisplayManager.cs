@@ -413,12 +413,14 @@ public class DisplayManager : MonoBase
     {
         if(showedPopup!=null && blockMouseEvents)
         {
+            // Another popup opens over the start or end popup, which stays the blocking one.
             if (showedPopup is GameEndPopup || showedPopup is GameStartPopup)
             {
                 if (className != "GameStartPopup")
-                    return null;
+                    blockMouseEvents = false;
             }
-            HidePopup(showedPopup, false);
+            if (blockMouseEvents)
+                HidePopup(showedPopup, false);
         }
         
 
@@ -449,6 +451,9 @@ public class DisplayManager : MonoBase
             showedPopup = null;
         }
 
+        // The screens behind take clicks again only when no blocking popup stays open.
+        if (showedPopup != null)
+            return;
         lobby.gameObject.layer = LayerMask.NameToLayer("NGUI");
         tableUI.gameObject.layer = LayerMask.NameToLayer("NGUI");
     }

@@ -106,7 +106,9 @@ public class FreeBall: MonoBase
 	{
 		if (enabled)
 		{
-			// Fixes the height so dragging cannot lift or sink the ball.
+			// Fixes the height so dragging cannot lift or sink the ball; the ball's own constraints
+			// come back on release.
+			tempConstraints = rigidbody.constraints;
 			rigidbody.constraints = RigidbodyConstraints.FreezePositionY;
 		
 			UserInteraction.instance.enabled = false;
@@ -283,7 +285,8 @@ public class FreeBall: MonoBase
 	{
 		for (int i = 0; i < arr.Length; i++)
 		{
-			arr[i] *= multiplier;
+			// Only the spread grows; the cast still starts over the table.
+			arr[i] = arr[i].set(float.MaxValue, arr[i].x * multiplier, arr[i].z * multiplier);
 		}
 	}
 }

@@ -101,6 +101,8 @@ using UnityEngine;
 
         public override void OnMobileBackClicked()
         {
-            onCloseClicked();
+            // During the countdown the close button is gone, and the back key does not close either.
+            if (transform.FindChild("CloseButton").gameObject.activeSelf)
+                onCloseClicked();
         }
 	}

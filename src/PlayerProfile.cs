@@ -99,8 +99,8 @@ public class PlayerProfile : MonoBase
     /// </summary>
     public void startTimer(float seconds = 30)
     {
-    	// Clears any earlier state before the bar is shown again.
-    	resetTimer();
+    	// Stops any earlier tween and clears its state before the bar is shown again.
+    	stopTimer();
     	
         TurnSlider.gameObject.SetActive(true);
         TurnSlider.fillAmount = seconds / 30;

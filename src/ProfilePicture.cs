@@ -25,6 +25,9 @@ public class ProfilePicture : MonoBase
 		if (this.userId != userId)
 		{
 			this.userId = userId;
+			// The old picture is freed, not only dropped.
+			if (sprite.mainTexture != null)
+				Destroy(sprite.mainTexture);
 			sprite.mainTexture = null;
 			
 			// Coroutines need an active object; the id is still stored here either way.
@@ -41,10 +44,12 @@ public class ProfilePicture : MonoBase
 		yield return url;
 		if (url.bytesDownloaded != 978 && url.error == null)
 		{
-		    Texture2D textFb2 = new Texture2D(url.texture.width, url.texture.height, TextureFormat.ARGB32, false);
+		    // Each read of url.texture makes a new texture, so the size comes from textFb2, which
+		    // LoadImageIntoTexture sizes to the image.
+		    Texture2D textFb2 = new Texture2D(2, 2, TextureFormat.ARGB32, false);
 		    url.LoadImageIntoTexture(textFb2);
-		    float tmpW = url.texture.width;
-		    float tmpH = url.texture.height;
+		    float tmpW = textFb2.width;
+		    float tmpH = textFb2.height;
 		    // The short side is 100 and the long side is capped at 120: 200x100 becomes 120x100,
 		    // and a square becomes 100x100.
 		    if (tmpW / tmpH > 1)

@@ -96,9 +96,9 @@ using UnityEngine;
             // Uploads into a folder named day-month-year in UTC, unpadded; 5 March gives 5-3 and
             // the year.
             imagePath = DataManager.UPLOAD_IMG_URL +"?path="+ time.Day + "-" + time.Month + "-" + time.Year;
-            // The file name joins hour, minute, second and millisecond unpadded, so different
-            // times can give the same name.
-            DataManager.imageName = time.Hour + "" + time.Minute + "" + time.Second + "" + time.Millisecond + ".jpg";
+            // The file name joins hour, minute, second and millisecond, padded so that different
+            // times give different names.
+            DataManager.imageName = time.ToString("HHmmssfff") + ".jpg";
             WWWForm form = new WWWForm();
             form.AddBinaryData("Filedata", screenshotBytes, DataManager.imageName, "image/jpg");
             WWW w = new WWW(imagePath, form);
@@ -106,13 +106,15 @@ using UnityEngine;
             if (!string.IsNullOrEmpty(w.error))
             {
                 Log.w(w.error);
+                // Send and cancel come back, so the user sees the report was not sent and can retry.
+                NGUITools.SetActive(transform.FindChild("SendButton").gameObject, true);
+                NGUITools.SetActive(transform.FindChild("CancelButton").gameObject, true);
             }
             else
             {
                 Log.p("Finished Uploading Screenshot:", w.text);
                 Log.p(w.url, "/" , DataManager.imageName);
-                // The report is sent only after the upload succeeds; on failure the error is just
-                // logged and nothing is sent.
+                // The report is sent only after the upload succeeds.
                 DataManager.instance.sendReport(subjectText.text, messageText.text);
             }
         }

@@ -31,7 +31,7 @@ public class ResponsiveCamera
 	public static void webSettings()
 	{
 		uiCamera.orthographicSize = 1;
-		uiCamera.transform.localPosition = Camera.main.transform.localPosition.set(0, float.MaxValue, float.MaxValue);
+		uiCamera.transform.localPosition = uiCamera.transform.localPosition.set(0, float.MaxValue, float.MaxValue);
 		Camera.main.orthographicSize = 15.6f;
 		Camera.main.transform.localPosition = Camera.main.transform.localPosition.set(float.MaxValue, float.MaxValue, -3.6f);
 	}
@@ -39,7 +39,7 @@ public class ResponsiveCamera
 	public static void fullScreenSettings()
 	{
         uiCamera.orthographicSize = 0.8f; 
-        uiCamera.transform.localPosition = Camera.main.transform.localPosition.set(100, float.MaxValue, float.MaxValue);
+        uiCamera.transform.localPosition = uiCamera.transform.localPosition.set(100, float.MaxValue, float.MaxValue);
         Camera.main.orthographicSize = 12.25f;
         Camera.main.transform.localPosition = Camera.main.transform.localPosition.set(float.MaxValue, float.MaxValue, 0);
 	}

@@ -9,7 +9,7 @@ public class SettingsPopup : Popup
 	private void Awake()
 	{
 		base.Awake();
-		base.transform.FindChild("TitleText").GetComponent<UILabel>().text = string.Format(Localization.Get("SettingsPopup.Title"), "1234", "player");
+		base.transform.FindChild("TitleText").GetComponent<UILabel>().text = string.Format(Localization.Get("SettingsPopup.Title"), DataManager.instance.myUserData.userId, DataManager.instance.myUserData.userName);
 	}
 
 	protected override void OnEnable()

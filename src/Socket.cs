@@ -48,7 +48,6 @@ public class Socket
 		}
 		catch (Exception e)
 		{
-			// Errors are only logged; the caller is not notified.
 			OnConnectionError(e);
 		}
 	}
@@ -57,6 +56,8 @@ public class Socket
 	{
 		try
 		{
+			// Ends the connect, so a failed one throws here and goes to OnConnectionError.
+			connection.EndConnect(ar);
 			Log.p(this.ToString());
 			
 			stream = connection.GetStream();
@@ -166,6 +167,7 @@ public class Socket
 
 	public void Close()
 	{
+		closed = true;
 		stream.Close();
 		connection.Close();
 		
@@ -174,6 +176,7 @@ public class Socket
 	
 	TcpClient connection;
 	NetworkStream stream;
+	bool closed = false;
 	StreamWriter streamWriter;
 
 	public void SetOnReadDelegate(OnReadDelegate del)
@@ -189,6 +192,9 @@ public class Socket
 	
 	void OnConnectionError(Exception e)
 	{
+		// A read ended by Close is no connection error.
+		if (!closed)
+			ConnectionManager.showDisconnectPopup = true;
 		Log.p("Connection Error...\n" + e.ToString());
 	}
 

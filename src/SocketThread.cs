@@ -100,10 +100,12 @@ public class SocketThread : ISocket
           int readSize = 0;
           int offset = 0;
           
-          // Read blocks until data arrives. Zero bytes means the server closed the connection.
+          // Read blocks until data arrives. Zero bytes means the server closed the connection, or
+          // Close did.
           readSize = stream.Read (mainBuffer, 0, READ_BUFFER_SIZE);
           if( readSize < 1) {
-            OnDisconnect();
+            if (ReadEnable)
+              OnDisconnect();
             return;
           }
           
@@ -134,7 +136,9 @@ public class SocketThread : ISocket
         }
       }
     } catch (Exception e) {
-      OnConnectionError (e);
+      // A read ended by Close is no connection error either.
+      if (ReadEnable)
+        OnConnectionError (e);
     }
   }
   
@@ -147,11 +151,11 @@ public class SocketThread : ISocket
   }
   public void Close ()
   {
+    ReadEnable = false;
     if (stream != null)
       stream.Close ();
     if (connection != null)
       connection.Close ();
-    ReadEnable = false;
     Log.p ("Socket Closed...");
   }
 

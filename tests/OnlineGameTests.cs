@@ -191,6 +191,7 @@ public class OnlineGameTests : ClientTest
 		Until(() => Game.game.TurnData.turnState == TurnState.WAITING_ANIMATION);
 		JsonArray movements = new JsonArray { new JsonObject { ["ballId"] = 0, ["m"] = new JsonArray(
 			new JsonObject { ["c"] = 10, ["p"] = new JsonObject { ["x"] = -5, ["z"] = 1 }, ["v"] = new JsonObject { ["x"] = 1 } },
+			new JsonObject { ["c"] = 10, ["p"] = new JsonObject { ["x"] = -5, ["z"] = 1 }, ["v"] = new JsonObject { ["x"] = 1 } }, // a repeated count does not hold up the rest
 			new JsonObject { ["c"] = 20, ["p"] = new JsonObject { ["x"] = -3, ["z"] = 1 } }) } };
 		for (int i = 1; i < 16; i++) movements.Add(null);
 		peer.Send(5002, new JsonObject { ["hit"] = new JsonObject { ["direction"] = new JsonObject { ["x"] = 1 }, ["magnitude"] = 0.2 },
@@ -235,6 +236,7 @@ public class OnlineGameTests : ClientTest
 		string id = MyId;
 		Host.Run(0.5f); // the lobby's sends go out before the socket closes
 		Quit();
+		Assert.False(ConnectionManager.showDisconnectPopup); // quitting is no lost connection
 		lock (server.Sync)
 			ServerUser(id).level = 2;
 		StartClient();
@@ -288,6 +290,13 @@ public class OnlineGameTests : ClientTest
 		Assert.Equal("0/1", Label(p + "/StatisticPanel2/WinCountText"));
 		Assert.Equal(1500, DataManager.instance.myUserData.chips);
 		Assert.Equal(2, DataManager.instance.myUserData.level);
+		// A notice opens over the end popup, which stays and keeps the table from clicks when the notice closes.
+		server.Operator("restart 5");
+		Until(() => DisplayManager.instance.infoPopup != null);
+		Host.Click(Host.PathOf(DisplayManager.instance.infoPopup.gameObject) + "/OkButton");
+		Until(() => DisplayManager.instance.infoPopup == null);
+		Assert.True(Active(p + "/PlayAgainButton"));
+		Assert.Equal(LayerMask.NameToLayer("Ignore Raycast"), DisplayManager.instance.tableUI.gameObject.layer);
 
 		// Play again: the peer asks, the client agrees → a new game.
 		peer.Send(1007, new JsonObject { ["tableId"] = Game.game.tableInfo.tableId });

@@ -118,6 +118,13 @@ public class SettingsTests : ClientTest
 		lock (server.Sync) Assert.True(server.Files.Count == 0 && server.Reports.Count == 0);
 
 		Host.Type(Report + "/MessageInput", "The cue vanished");
+		// A failed upload brings send and cancel back, and nothing is sent.
+		string upload = DataManager.UPLOAD_IMG_URL;
+		DataManager.UPLOAD_IMG_URL = "http://127.0.0.1:" + FreePort() + "/image.php";
+		Host.Click(Report + "/SendButton");
+		Assert.False(Active(Report + "/SendButton") || Active(Report + "/CancelButton"));
+		Until(() => Active(Report + "/SendButton") && Active(Report + "/CancelButton"));
+		DataManager.UPLOAD_IMG_URL = upload;
 		Host.Click(Report + "/SendButton");
 		Assert.False(Active(Report + "/SendButton") || Active(Report + "/CancelButton"));
 		Until(() => DisplayManager.instance.infoPopup != null);
@@ -232,12 +239,14 @@ public class SettingsTests : ClientTest
 	{
 		Login();
 		Camera ui = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+		Vector3 uiPosition = ui.transform.localPosition;
 		Host.Click(Lobby + "/FullScreenButton");
 		Host.Frame();
 		Assert.True(Screen.fullScreen);
 		Assert.Equal(1920, Screen.width);
 		Assert.Equal(0.8f, ui.orthographicSize);
 		Assert.Equal(12.25f, Camera.main.orthographicSize);
+		Assert.Equal(new Vector3(uiPosition.x, 100, uiPosition.z), ui.transform.localPosition); // only the UI camera's height moves
 		Host.Click(Lobby + "/FullScreenButton");
 		Host.Frame();
 		Assert.False(Screen.fullScreen);
