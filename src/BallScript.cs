@@ -96,10 +96,8 @@ public class BallScript : BallBase
 			// Frames due by now are applied in order, so a late or repeated count cannot block the rest.
 			while(movements.Count > 0 && movements.Get(0).count <= FixedUpdateCount) {
 				MovementData mov = movements.Get(0);
-				if(mov.count <= FixedUpdateCount) {
-					mov.WriteTo(this);
-					movements.RemoveAt(0);
-				}
+				mov.WriteTo(this);
+				movements.RemoveAt(0);
 			}
 		
 			FixedUpdateCount++;
