@@ -4,7 +4,7 @@ public class BuyBoosterCmdOut : DataClass
     public BuyBoosterCmdOut(string packetId)
     {
       // The command id tells the server how to read the payload. It must match the server's code.
-      this.command = 8001;
+      this.command = ConnectionConsts.BuyBoosterCmdOut;
       this.packetId = packetId;
     }
   }

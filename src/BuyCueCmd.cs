@@ -12,7 +12,7 @@ public class BuyCueCmd : DataClass
   
   public BuyCueCmd(String cueId)
   {
-    this.command = 8000;
+    this.command = ConnectionConsts.BuyCueCmd;
     this.cueId = cueId;
   }
 }

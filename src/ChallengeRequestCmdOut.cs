@@ -9,7 +9,7 @@ public class ChallengeRequestCmdOut : DataClass
     public string userId;
     public ChallengeRequestCmdOut(string userId)
     {
-    this.command = 1021;
+    this.command = ConnectionConsts.ChallengeRequestCmdOut;
       this.userId = userId;
     }
   }

@@ -4,7 +4,7 @@ public class ChallengeResponseCmdOut : DataClass
     public ChallengeResponseCmdOut(int answer)
     {
     // The command id tells the server which request this payload belongs to.
-    this.command = 1022;
+    this.command = ConnectionConsts.ChallengeResponseCmdOut;
       this.answer = answer;
     }
   }

@@ -7,7 +7,7 @@ public class ChangeCueCmd : DataClass
   public ChangeCueCmd()
   {
     // The other constructor chains here, so both set command 8003.
-    command = 8003;
+    command = ConnectionConsts.ChangeCueCmd;
   }
   public ChangeCueCmd(String cueId) : this()
   {

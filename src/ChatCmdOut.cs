@@ -10,7 +10,7 @@ public class ChatCmdOut : DataClass
 
 	public ChatCmdOut ( int templateId )
 	{
-		command = 1011;
+		command = ConnectionConsts.ChatCmdOut;
 		this.templateId = templateId;
 	}
 }

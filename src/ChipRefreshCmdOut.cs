@@ -7,6 +7,6 @@ public class ChipRefreshCmdOut : DataClass
 {
 	public ChipRefreshCmdOut ()
 	{
-		command = 1101;
+		command = ConnectionConsts.ChipRefreshCmdOut;
 	}
 }

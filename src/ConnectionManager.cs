@@ -69,72 +69,72 @@ public class ConnectionManager : MonoBase
 		instance = this;
 		
 		// 1000
-		setCommandReader<LoginCmdIn>(1000, setDataClass<LoginCmdIn>, OnLoginCmdIn);
+		setCommandReader<LoginCmdIn>(ConnectionConsts.LoginCmdIn, setDataClass<LoginCmdIn>, OnLoginCmdIn);
 		// 1001
-		setCommandReader<JoinRoomCmdIn>(1001, setDataClass<JoinRoomCmdIn>, OnJoinRoomCmdIn);
+		setCommandReader<JoinRoomCmdIn>(ConnectionConsts.JoinRoomCmdIn, setDataClass<JoinRoomCmdIn>, OnJoinRoomCmdIn);
 		// 1003
-		setCommandReader<QuickPlayCmdIn>(1003, setDataClass<QuickPlayCmdIn>, OnQuickPlayCmdIn);
+		setCommandReader<QuickPlayCmdIn>(ConnectionConsts.QuickPlayCmdIn, setDataClass<QuickPlayCmdIn>, OnQuickPlayCmdIn);
 		// 1005
-		setCommandReader<JoinTableCmdIn>(1005, setDataClass<JoinTableCmdIn>, OnJoinTableCmdIn);
+		setCommandReader<JoinTableCmdIn>(ConnectionConsts.JoinTableCmdIn, setDataClass<JoinTableCmdIn>, OnJoinTableCmdIn);
 
 		// 5002
-		setCommandReader<TableSimulationCmdIn>(5002, setDataClass<TableSimulationCmdIn>, OnTableSimulationCmdIn);
+		setCommandReader<TableSimulationCmdIn>(ConnectionConsts.TableSimulationCmdIn, setDataClass<TableSimulationCmdIn>, OnTableSimulationCmdIn);
 		// 5004
-		setCommandReader<TurnChangeCmd>(5004, setDataClass<TurnChangeCmd>, OnTurnChangeCmd);
+		setCommandReader<TurnChangeCmd>(ConnectionConsts.TurnChangeCmd, setDataClass<TurnChangeCmd>, OnTurnChangeCmd);
 		// 5006
-		setCommandReader<CueMoveCmd>(5006, setDataClass<CueMoveCmd>, OnCueMoveCmd);
+		setCommandReader<CueMoveCmd>(ConnectionConsts.CueMoveCmd, setDataClass<CueMoveCmd>, OnCueMoveCmd);
 		// 5007
-		setCommandReader<WhiteBallMoveCmd>(5007, setDataClass<WhiteBallMoveCmd>, OnWhiteBallMoveCmd);
+		setCommandReader<WhiteBallMoveCmd>(ConnectionConsts.WhiteBallMoveCmd, setDataClass<WhiteBallMoveCmd>, OnWhiteBallMoveCmd);
 		// 5008
-		setCommandReader<SpinSelectCmd>(5008, setDataClass<SpinSelectCmd>, OnSpinSelectCmd);
+		setCommandReader<SpinSelectCmd>(ConnectionConsts.SpinSelectCmd, setDataClass<SpinSelectCmd>, OnSpinSelectCmd);
 		// 5009
-		setCommandReader<SelectHoleCmd>(5009, setDataClass<SelectHoleCmd>, OnSelectHoleCmd);
+		setCommandReader<SelectHoleCmd>(ConnectionConsts.SelectHoleCmd, setDataClass<SelectHoleCmd>, OnSelectHoleCmd);
 		// 5001
-		setCommandReader<HitCmd>(5001, setDataClass<HitCmd>, OnHitCmd);
+		setCommandReader<HitCmd>(ConnectionConsts.HitCmd, setDataClass<HitCmd>, OnHitCmd);
 		// 5003
-		setCommandReader<EndTurnCmd>(5003, setDataClass<EndTurnCmd>, OnEndTurnCmd);
+		setCommandReader<EndTurnCmd>(ConnectionConsts.EndTurnCmd, setDataClass<EndTurnCmd>, OnEndTurnCmd);
 		// 5005
-		setCommandReader<GameEndCmdIn>(5005, setDataClass<GameEndCmdIn>, OnGameEndCmdIn);
+		setCommandReader<GameEndCmdIn>(ConnectionConsts.GameEndCmdIn, setDataClass<GameEndCmdIn>, OnGameEndCmdIn);
 		// 1006
-		setCommandReader<LeaveTableCommandIn>(1006, setDataClass<LeaveTableCommandIn>, OnLeaveTableCommandIn);
+		setCommandReader<LeaveTableCommandIn>(ConnectionConsts.LeaveTableCmd, setDataClass<LeaveTableCommandIn>, OnLeaveTableCommandIn);
 		// 1007
-		setCommandReader<PlayAgainCommandIn>(1007, setDataClass<PlayAgainCommandIn>, OnPlayAgainCommandIn);
+		setCommandReader<PlayAgainCommandIn>(ConnectionConsts.PlayAgainCmd, setDataClass<PlayAgainCommandIn>, OnPlayAgainCommandIn);
 		// 3006
-		setCommandReader<FriendRequestCmdIn>(3006, setDataClass<FriendRequestCmdIn>, OnFriendRequestCmdIn);
+		setCommandReader<FriendRequestCmdIn>(ConnectionConsts.FriendRequestCmdIn, setDataClass<FriendRequestCmdIn>, OnFriendRequestCmdIn);
 		// 3008
-		setCommandReader<FriendRespondCmdIn>(3008, setDataClass<FriendRespondCmdIn>, OnFriendRespondCmdIn);
+		setCommandReader<FriendRespondCmdIn>(ConnectionConsts.FriendRespondCmdIn, setDataClass<FriendRespondCmdIn>, OnFriendRespondCmdIn);
 		// 3007
-		setCommandReader<FriendDeleteCmdIn>(3007, setDataClass<FriendDeleteCmdIn>, OnFriendDeleteCmdIn);
+		setCommandReader<FriendDeleteCmdIn>(ConnectionConsts.FriendDeleteCmdIn, setDataClass<FriendDeleteCmdIn>, OnFriendDeleteCmdIn);
 		//1100
-		setCommandReader<UserInfoCmdIn>(1100, setDataClass<UserInfoCmdIn>, OnUserInfoCmdIn);
+		setCommandReader<UserInfoCmdIn>(ConnectionConsts.UserInfoCmdIn, setDataClass<UserInfoCmdIn>, OnUserInfoCmdIn);
 		//8000
-		setCommandReader<BuyCueCmd>(8000, setDataClass<BuyCueCmd>, OnBuyCueCmd);
+		setCommandReader<BuyCueCmd>(ConnectionConsts.BuyCueCmd, setDataClass<BuyCueCmd>, OnBuyCueCmd);
 		//8003
-		setCommandReader<ChangeCueCmd>(8003, setDataClass<ChangeCueCmd>, OnChangeCueCmd);
+		setCommandReader<ChangeCueCmd>(ConnectionConsts.ChangeCueCmd, setDataClass<ChangeCueCmd>, OnChangeCueCmd);
 		//8001
-		setCommandReader<BuyBoosterCmdIn>(8001, setDataClass<BuyBoosterCmdIn>, OnBuyBoosterCmdIn);
+		setCommandReader<BuyBoosterCmdIn>(ConnectionConsts.BuyBoosterCmdIn, setDataClass<BuyBoosterCmdIn>, OnBuyBoosterCmdIn);
 		//8002
-		setCommandReader<UseBoosterCmdIn>(8002, setDataClass<UseBoosterCmdIn>, OnUseBoosterCmdIn);
+		setCommandReader<UseBoosterCmdIn>(ConnectionConsts.UseBoosterCmdIn, setDataClass<UseBoosterCmdIn>, OnUseBoosterCmdIn);
 		//1101
-		setCommandReader<ChipRefreshCmdIn>(1101, setDataClass<ChipRefreshCmdIn>, OnChipRefreshCmdIn);
+		setCommandReader<ChipRefreshCmdIn>(ConnectionConsts.ChipRefreshCmdIn, setDataClass<ChipRefreshCmdIn>, OnChipRefreshCmdIn);
 		//3005
-		setCommandReader<FriendStatusChangeCmdIn>(3005, setDataClass<FriendStatusChangeCmdIn>, OnFriendStatusChangeCmdIn);
+		setCommandReader<FriendStatusChangeCmdIn>(ConnectionConsts.FriendStatusChangeCmdIn, setDataClass<FriendStatusChangeCmdIn>, OnFriendStatusChangeCmdIn);
 		//1020
-		setCommandReader<UserInfoChangeCmd>(1020, setDataClass<UserInfoChangeCmd>, OnUserInfoChangeCmd);
+		setCommandReader<UserInfoChangeCmd>(ConnectionConsts.UserInfoChangeCmd, setDataClass<UserInfoChangeCmd>, OnUserInfoChangeCmd);
 		//1021
-		setCommandReader<ChallengeRequestCmdIn>(1021, setDataClass<ChallengeRequestCmdIn>, OnChallengeRequestCmdIn);
+		setCommandReader<ChallengeRequestCmdIn>(ConnectionConsts.ChallengeRequestCmdIn, setDataClass<ChallengeRequestCmdIn>, OnChallengeRequestCmdIn);
 		//1022
-		setCommandReader<ChallengeResponseCmdIn>(1022, setDataClass<ChallengeResponseCmdIn>, OnChallengeResponseCmdIn);
+		setCommandReader<ChallengeResponseCmdIn>(ConnectionConsts.ChallengeResponseCmdIn, setDataClass<ChallengeResponseCmdIn>, OnChallengeResponseCmdIn);
 		//1011
-		setCommandReader<ChatCmdIn>(1011, setDataClass<ChatCmdIn>, OnChatCmdIn);
+		setCommandReader<ChatCmdIn>(ConnectionConsts.ChatCmdIn, setDataClass<ChatCmdIn>, OnChatCmdIn);
 		//6000
-		setCommandReader<SettingsCmdIn>(6000, setDataClass<SettingsCmdIn>, OnSettingsCmdIn);
+		setCommandReader<SettingsCmdIn>(ConnectionConsts.SettingsCmdIn, setDataClass<SettingsCmdIn>, OnSettingsCmdIn);
 		//1983
-		setCommandReader<ServerCustomNotificationCmdIn>(1983,setDataClass<ServerCustomNotificationCmdIn>, OnServerCustomNotificationCmdIn);
+		setCommandReader<ServerCustomNotificationCmdIn>(ConnectionConsts.ServerCustomNotificationCmdIn,setDataClass<ServerCustomNotificationCmdIn>, OnServerCustomNotificationCmdIn);
 		//1984
-		setCommandReader<ServerAdvancedCustomNotificationCmdIn>(1984,setDataClass<ServerAdvancedCustomNotificationCmdIn>, OnServerAdvancedCustomNotificationCmdIn);
+		setCommandReader<ServerAdvancedCustomNotificationCmdIn>(ConnectionConsts.ServerAdvancedCustomNotificationCmdIn,setDataClass<ServerAdvancedCustomNotificationCmdIn>, OnServerAdvancedCustomNotificationCmdIn);
 		//8888
-		setCommandReader<PingCmd>(8888,setDataClass<PingCmd>, OnPingCmd);
+		setCommandReader<PingCmd>(ConnectionConsts.PingCmd,setDataClass<PingCmd>, OnPingCmd);
 	}
 	
 	void Start ()

@@ -10,7 +10,7 @@ public class CueMoveCmd : DataClass
 	
 	public CueMoveCmd ()
 	{
-		command = 5006;
+		command = ConnectionConsts.CueMoveCmd;
 	}
 	public CueMoveCmd (float angle) : this() 
 	{

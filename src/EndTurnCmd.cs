@@ -26,7 +26,7 @@ public class EndTurnCmd : DataClass
 	/// </summary>
 	public EndTurnCmd ()
 	{
-		command = 5003;
+		command = ConnectionConsts.EndTurnCmd;
 		inBalls = new List<BallInHoleData>();
 		ballPositions = new List<BallPositionData>();
 	}

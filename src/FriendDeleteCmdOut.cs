@@ -9,7 +9,7 @@ public class FriendDeleteCmdOut : DataClass
 
 	public FriendDeleteCmdOut( string userId ) 
 	{
-		command = 3007;
+		command = ConnectionConsts.FriendDeleteCmdOut;
 		this.userId = userId;
 	}
 }

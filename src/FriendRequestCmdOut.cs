@@ -9,7 +9,7 @@ public class FriendRequestCmdOut : DataClass
 	
 	public FriendRequestCmdOut ( string userId )
 	{
-		command = 3006;
+		command = ConnectionConsts.FriendRequestCmdOut;
 		this.userId = userId;
 	}
 }

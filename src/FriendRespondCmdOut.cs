@@ -10,7 +10,7 @@ public class FriendRespondCmdOut : DataClass
 	
 	public FriendRespondCmdOut ( string userId, bool result )
 	{
-		command = 3008;
+		command = ConnectionConsts.FriendRespondCmdOut;
 		this.userId = userId;
 		this.result = result;
 	}

@@ -10,7 +10,7 @@ public class HitCmd : DataClass
 
 	public HitCmd ()
 	{
-		command = 5001; 
+		command = ConnectionConsts.HitCmd; 
 	}
 	
 	/// <summary>
@@ -18,7 +18,7 @@ public class HitCmd : DataClass
 	/// </summary>
 	public HitCmd ( int turnId = -1, Vector3 position = default(Vector3) ) 
 	{
-		command = 5001; 
+		command = ConnectionConsts.HitCmd; 
 		
 		this.turnId = turnId;
 		

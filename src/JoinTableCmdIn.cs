@@ -13,6 +13,6 @@ public class JoinTableCmdIn : DataClass
 
 	public JoinTableCmdIn () 
 	{
-		command = 1005;
+		command = ConnectionConsts.JoinTableCmdIn;
 	}
 }

@@ -8,6 +8,6 @@ public class LeaveTableCommandOut : DataClass
 {
 	public LeaveTableCommandOut ()
 	{
-		command = 1006;
+		command = ConnectionConsts.LeaveTableCmd;
 	}
 }

@@ -18,10 +18,10 @@ public class Log : MonoBehaviour
 
 	public static bool showSocketMessages = true;
 	public static List<string> ignoreCommands = new List<string>() {
-		5006.ToString(),
-		5002.ToString(),
-		8888.ToString(),
-		5007.ToString()
+		ConnectionConsts.CueMoveCmd.ToString(),
+		ConnectionConsts.TableSimulationCmdIn.ToString(),
+		ConnectionConsts.PingCmd.ToString(),
+		ConnectionConsts.WhiteBallMoveCmd.ToString()
 	};
 
 	GameObject Logger;

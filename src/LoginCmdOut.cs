@@ -23,7 +23,7 @@ public class LoginCmdOut : DataClass
 	/// </summary>
 	public LoginCmdOut ( string name, string uid, string secret, string version, string deviceId, string deviceToken, FacebookData facebookData, int update, string accessToken )
 	{
-		command = 1000;
+		command = ConnectionConsts.LoginCmdOut;
 		
 		this.name = name;
 		this.uid = uid;

@@ -9,7 +9,7 @@ public class PingCmd : DataClass
 	
 	public PingCmd ( long t ) 
 	{
-		command = 8888;
+		command = ConnectionConsts.PingCmd;
 		this.t = t;
 	}
 	

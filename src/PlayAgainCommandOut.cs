@@ -10,7 +10,7 @@ public class PlayAgainCommandOut : DataClass
 	
 	public PlayAgainCommandOut ()
 	{
-		command = 1007;
+		command = ConnectionConsts.PlayAgainCmd;
 	}
 	
 	public PlayAgainCommandOut ( long tableId ) : this()

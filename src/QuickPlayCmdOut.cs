@@ -10,7 +10,7 @@ public class QuickPlayCmdOut : DataClass
 	
 	public QuickPlayCmdOut ( long roomId )
 	{
-		command = 1003;
+		command = ConnectionConsts.QuickPlayCmdOut;
 		this.roomId = roomId;
 	}
 }

@@ -8,6 +8,6 @@ public class QuickPlayRemoveCmdOut : DataClass
 {
 	public QuickPlayRemoveCmdOut ()
 	{
-		command = 1004;
+		command = ConnectionConsts.QuickPlayRemoveCmdOut;
 	}
 }

@@ -12,7 +12,7 @@ public class SelectHoleCmd : DataClass
 
 	public SelectHoleCmd ()
 	{
-		command = 5009;
+		command = ConnectionConsts.SelectHoleCmd;
 	}
 	
 	public SelectHoleCmd ( int holeId, int turnId ) : this() 

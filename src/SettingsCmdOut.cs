@@ -16,7 +16,7 @@ public class SettingsCmdOut : DataClass
 	/// </summary>
 	public SettingsCmdOut ( SettingsData settings )
 	{
-		command = 6000;
+		command = ConnectionConsts.SettingsCmdOut;
 		this.friendRequest = settings.friendRequest;
 		this.gameRequest = settings.gameRequest;
 		this.sound = settings.sound;

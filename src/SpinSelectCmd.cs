@@ -11,7 +11,7 @@ public class SpinSelectCmd : DataClass
 
 	public SpinSelectCmd ()
 	{
-		command = 5008;
+		command = ConnectionConsts.SpinSelectCmd;
 	}
 
 	public SpinSelectCmd ( Vector3 spin ) : this() 

@@ -11,7 +11,7 @@ public class TableSimulationCmdOut : DataClass
 
 	public TableSimulationCmdOut( WhiteBallHitData _hit, SimulationData _simulation=null )
 	{
-		command = 5002; 
+		command = ConnectionConsts.TableSimulationCmdOut; 
 		hit = _hit;
 		simulation = _simulation;
 	}

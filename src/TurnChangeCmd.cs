@@ -19,6 +19,6 @@ public class TurnChangeCmd : DataClass
 	
 	public TurnChangeCmd ()
 	{
-		command = 5004;
+		command = ConnectionConsts.TurnChangeCmd;
 	}
 }

@@ -9,7 +9,7 @@ public class UseBoosterCmdOut : DataClass
 	
 	public UseBoosterCmdOut ( BoosterType boosterId )
 	{
-		command = 8002;
+		command = ConnectionConsts.UseBoosterCmdOut;
 		this.boosterId = boosterId;
 	}
 }

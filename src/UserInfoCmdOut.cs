@@ -9,7 +9,7 @@ public class UserInfoCmdOut : DataClass
 	
 	public UserInfoCmdOut ( string userId )
 	{
-		command = 1100;
+		command = ConnectionConsts.UserInfoCmdOut;
 		this.userId = userId;
 	}
 }

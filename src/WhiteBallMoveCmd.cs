@@ -9,7 +9,7 @@ public class WhiteBallMoveCmd : DataClass
 	
 	public WhiteBallMoveCmd () 
 	{
-		command = 5007;
+		command = ConnectionConsts.WhiteBallMoveCmd;
 	}
 	
 	/// <summary>
