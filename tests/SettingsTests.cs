@@ -30,7 +30,7 @@ public class SettingsTests : ClientTest
 	static float Slider(string name) { return GameObject.Find(Settings + "/" + name).GetComponent<UISlider>().value; }
 
 	[Fact]
-	public void SettingsJob()
+	public void SettingsSwitches()
 	{
 		Login();
 		string id = DataManager.instance.myUserData.userId;
