@@ -82,7 +82,7 @@ public class BallScriptSimulator : BallBase
 		// and a non-numeric suffix throws.
 		ballId = int.Parse(name.Substring(5));
 		
-		layerMask = (int)((1 << LayerMask.NameToLayer("HoleTrigger")) | (1 << LayerMask.NameToLayer("TablePlane")));
+		layerMask = (1 << LayerMask.NameToLayer("HoleTrigger")) | (1 << LayerMask.NameToLayer("TablePlane"));
 		resetForSimulation();
 	}
 

@@ -34,8 +34,7 @@ public class ConnectionManager : MonoBase
 		
 		public override object ReadJson(Type type, Dictionary<string,object> value)
 		{
-			Vector3 vector = new Vector3(CastFloat(value["x"]), CastFloat(value["y"]), CastFloat(value["z"]));
-			return vector;
+			return new Vector3(CastFloat(value["x"]), CastFloat(value["y"]), CastFloat(value["z"]));
 		}
 		
 	}
@@ -257,7 +256,7 @@ public class ConnectionManager : MonoBase
 	{
 		if(commandObject.dataclass == null && reader != null)
 		{
-			commandObject.dataclass = reader.Deserialize<T>() as DataClass;
+			commandObject.dataclass = reader.Deserialize<T>();
 		}		
 	}
 	

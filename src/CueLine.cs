@@ -164,8 +164,7 @@ public class CueLine: MonoBehaviour
 		Vector2 v1 = new Vector2(from.x, from.z);
 		Vector2 v2 = new Vector2(to.x, to.z);
 		Vector2 v3 = v2 - v1;
-		float res = Mathf.Rad2Deg * Mathf.Atan2(v3.x, v3.y);
-		return res;
+		return Mathf.Rad2Deg * Mathf.Atan2(v3.x, v3.y);
 	}	
 
 	/// <summary>

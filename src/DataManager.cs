@@ -480,9 +480,7 @@ public class DataManager : MonoBase
     {
         System.DateTime d = System.DateTime.UtcNow;
         // For example, one second after year one is 10,000,000 ticks / 10,000 = 1000 ms.
-        long milisecTime = d.Ticks / System.TimeSpan.TicksPerMillisecond;
-
-        return milisecTime;
+        return d.Ticks / System.TimeSpan.TicksPerMillisecond;
     }
 
     IEnumerator WaitForTop25Request(WWW www)

@@ -629,7 +629,7 @@ public class DisplayManager : MonoBase
         if (shader != null)
         {
             var material = new Material(shader);
-            material.mainTexture = texture as Texture;
+            material.mainTexture = texture;
 
             reportPopup.screenShot.material = material;
             reportPopup.screenShot.color = Color.white;

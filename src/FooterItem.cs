@@ -23,7 +23,7 @@ public class FooterItem : MonoBase
 		this.footerItemData = footerItemData;
 		this.profilePicture.CallImage(footerItemData.userId);
 		this.levelText.text = footerItemData.level.ToString();
-		this.chipText.text = "$" + StringUtil.GetChipString((long)footerItemData.chips);
+		this.chipText.text = "$" + StringUtil.GetChipString(footerItemData.chips);
 		// The champion row has no rank label, so its rank is never written.
 		if (base.name != "FooterItemChamp")
 		{

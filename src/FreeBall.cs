@@ -161,8 +161,7 @@ public class FreeBall: MonoBase
 	
 	bool isTablePlaneUnderneath(Vector3 position)
 	{
-		Vector3 p = position;
-		Ray ray = new Ray(p.add(-transform.localScale.y), Vector3.down);
+		Ray ray = new Ray(position.add(-transform.localScale.y), Vector3.down);
 		RaycastHit[] hits = Physics.SphereCastAll(ray, radius, 5f, layerMask.value);
 		
 		// Valid only when the sphere touches exactly one thing, on layer 12. A cushion, hole or

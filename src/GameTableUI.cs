@@ -6,12 +6,11 @@ public class GameTableUI : MonoBase
 	
 	protected void Awake () {
 		foreach(string name in assetNames) {
-			SpriteRenderer sprite = transform.FindChild(name).GetComponent<SpriteRenderer>();
+			SpriteRenderer spriteRenderer = transform.FindChild(name).GetComponent<SpriteRenderer>();
 			// Each child must exist with a SpriteRenderer and a matching sprites/<name>@2x asset,
 			// otherwise this throws or sets a null sprite.
-			string newPath = "sprites/"+sprite.sprite.name+"@2x";
-			Sprite newSprite = Resources.Load<Sprite>(newPath);
-			sprite.sprite = newSprite;
+			string newPath = "sprites/"+spriteRenderer.sprite.name+"@2x";
+			spriteRenderer.sprite = Resources.Load<Sprite>(newPath);
 		}
 	}
 }

@@ -34,8 +34,7 @@ public class MovementData
 	/// </summary>
 	public bool isEqual(MovementData o)
 	{
-		bool isEqual = position == o.position && velocity == o.velocity;
-		return isEqual;
+		return position == o.position && velocity == o.velocity;
 	}
 	
 	public void ReadFrom(BallBase ballBase, int _count, bool _inHole = false) 

@@ -39,8 +39,7 @@ public class ShopPopup : Popup
 		// must have at least as many rows as chipDatas.
 		for (int i = 0; i < DataManager.instance.chipDatas.Length; i++)
 		{
-			ShopChipItem shopChipItem = this.chipItems[i];
-			shopChipItem.UpdateData(DataManager.instance.chipDatas[DataManager.instance.chipDatas.Length - 1 - i]);
+			this.chipItems[i].UpdateData(DataManager.instance.chipDatas[DataManager.instance.chipDatas.Length - 1 - i]);
 		}
 	}
 
@@ -48,8 +47,7 @@ public class ShopPopup : Popup
 	{
 		for (int i = 0; i < DataManager.instance.moneyDatas.Length; i++)
 		{
-			ShopMoneyItem shopMoneyItem = this.moneyItems[i];
-			shopMoneyItem.UpdateData(DataManager.instance.moneyDatas[DataManager.instance.moneyDatas.Length - 1 - i]);
+			this.moneyItems[i].UpdateData(DataManager.instance.moneyDatas[DataManager.instance.moneyDatas.Length - 1 - i]);
 		}
 	}
 

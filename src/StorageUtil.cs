@@ -11,8 +11,7 @@ public class StorageUtil
   }
   public static string ReadUserId ()
   {
-    string userId = PlayerPrefs.GetString ("userId");
-    return userId;
+    return PlayerPrefs.GetString ("userId");
   }
   public static void WriteFirstGameEnd ()
   {
@@ -24,8 +23,7 @@ public class StorageUtil
   /// </summary>
   public static string ReadFirstGameEnd ()
   {
-    string value = PlayerPrefs.GetString ("firstGameEnd");
-    return value;
+    return PlayerPrefs.GetString ("firstGameEnd");
   }
   public static void WriteFirstPurchase ()
   {
