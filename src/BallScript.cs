@@ -95,8 +95,8 @@ public class BallScript : BallBase
 			
 			// Frames due by now are applied in order, so a late or repeated count cannot block the rest.
 			while(movements.Count > 0 && movements.Get(0).count <= FixedUpdateCount) {
-				MovementData mov = movements.Get(0);
-				mov.WriteTo(this);
+				MovementData movement = movements.Get(0);
+				movement.WriteTo(this);
 				movements.RemoveAt(0);
 			}
 		
@@ -122,9 +122,9 @@ public class BallScript : BallBase
 	public bool AnimateFalling {
 		set {
 			if(animateFalling && !value) {
-				Vector3 defS = Vector3.one*BallBase.BALL_DEFAULT_SCALE;
-				ballEffects.transform.localScale = defS;
-				transform.localScale = defS;
+				Vector3 defaultScale = Vector3.one*BallBase.BALL_DEFAULT_SCALE;
+				ballEffects.transform.localScale = defaultScale;
+				transform.localScale = defaultScale;
 				renderer.material.color = Color.white;
 			}
 			animateFalling = value;
@@ -141,12 +141,12 @@ public class BallScript : BallBase
 				// not just record this one.
 				if(ball.Collisions.Count == 0 || ball.Collisions[ball.Collisions.Count -1] != this) {
 					// Example: combined speed 2.5 gives volume 0.5, with a cap of 1.
-					float value = Mathf.Min((rigidbody.velocity + ball.rigidbody.velocity).magnitude/5, 1);
-					SoundManager.instance.playballsCollide(value);
+					float volume = Mathf.Min((rigidbody.velocity + ball.rigidbody.velocity).magnitude/5, 1);
+					SoundManager.instance.playballsCollide(volume);
 				}
 			} else {
-				float value = Mathf.Min(rigidbody.velocity.magnitude/3, 1);
-				SoundManager.instance.playballCollideBand(value);
+				float volume = Mathf.Min(rigidbody.velocity.magnitude/3, 1);
+				SoundManager.instance.playballCollideBand(volume);
 			}
 		}
 	}
@@ -161,11 +161,11 @@ public class BallScript : BallBase
 	
 	private Vector3 RotateVector2D (Vector3 oldDirection,  float angle) 
 	{
-	     float newAngle = Mathf.Cos(angle * Mathf.Deg2Rad) *  oldDirection.x - Mathf.Sin(angle * Mathf.Deg2Rad) *  oldDirection.z;
-	     float newAngleZ = Mathf.Sin(angle * Mathf.Deg2Rad) *  oldDirection.x + Mathf.Cos(angle * Mathf.Deg2Rad) *  oldDirection.z;
+	     float newX = Mathf.Cos(angle * Mathf.Deg2Rad) *  oldDirection.x - Mathf.Sin(angle * Mathf.Deg2Rad) *  oldDirection.z;
+	     float newZ = Mathf.Sin(angle * Mathf.Deg2Rad) *  oldDirection.x + Mathf.Cos(angle * Mathf.Deg2Rad) *  oldDirection.z;
 	     float newY = oldDirection.y;
 	     
-	     return new Vector3(newAngle,  newY,  newAngleZ);
+	     return new Vector3(newX,  newY,  newZ);
 	}
 
 	public override Vector3 position {

@@ -35,12 +35,12 @@ public class BallScriptSimulator : BallBase
 			// hole id does not add a second record or event.
 			if (!inHole && value > -1)
 			{
-				MovementData md = new MovementData();
+				MovementData movement = new MovementData();
 				// The third argument marks the record so WriteTo sets inHole on the replaying
 				// side.
-				md.ReadFrom(this, FixedUpdateCount, true);
+				movement.ReadFrom(this, FixedUpdateCount, true);
 				
-				movements.Add(md);
+				movements.Add(movement);
 				dispatchEvent(new BallInHoleEvet(new BallInHoleData(ballId, value)));
 			}
 			base.inHoleId = value;
@@ -198,8 +198,8 @@ public class BallScriptSimulator : BallBase
 				if (Physics.Raycast(next, Vector3.down, out hit, 0.4f, layerMask.value) &&
 					hit.collider.gameObject.layer == LayerMask.NameToLayer("HoleTrigger"))
 				{
-					HoleTrigger ht = hit.collider.gameObject.GetComponent<HoleTrigger>();
-					ht.pushTowardsHole(gameObject);
+					HoleTrigger holeTrigger = hit.collider.gameObject.GetComponent<HoleTrigger>();
+					holeTrigger.pushTowardsHole(gameObject);
 				}
 				else
 				{

@@ -31,12 +31,12 @@ using UnityEngine;
             return Localization.Get("ChatPanel.ChatItem" + templateId);
         }
 
-        public void OnButtonClicked(GameObject gameobject)
+        public void OnButtonClicked(GameObject buttonObject)
         {
             // The template id is the single character at index 8 of the child button's name, so
             // names must keep the id there as one digit; a name shorter than nine characters or a
             // non-digit there throws.
-            int templateId = Int32.Parse(gameobject.GetComponentInChildren<UIButton>().name.Substring(8,1));
+            int templateId = Int32.Parse(buttonObject.GetComponentInChildren<UIButton>().name.Substring(8,1));
             ConnectionManager.Send(new ChatCmdOut(templateId), false, false);
             DisplayManager.instance.HideChatPanel();
         }

@@ -266,33 +266,33 @@ public class ConnectionManager : MonoBase
 		{
 			JsonReader jsonReader = new JsonReader(message);
 		
-			DataPackage userPackage = jsonReader.Deserialize<DataPackage>();
+			DataPackage dataPackage = jsonReader.Deserialize<DataPackage>();
 			
 			
 			
-			CommandObject commandObject = new CommandObject(userPackage.command);
+			CommandObject commandObject = new CommandObject(dataPackage.command);
 		
-			if(userPackage.compressed)
+			if(dataPackage.compressed)
 			{
-				message = StringUtil.DeCompress(userPackage.data);
+				message = StringUtil.DeCompress(dataPackage.data);
 			}
 			else
 			{
-				message = userPackage.data;
+				message = dataPackage.data;
 			}
 			jsonReader = new JsonReader(message, JSONConverters.jsonReaderSettings);
-			Delegate method = (Delegate)commandReaders[userPackage.command];
+			Delegate commandReader = (Delegate)commandReaders[dataPackage.command];
 			
-			if (method != null)
+			if (commandReader != null)
 			{
-				method.DynamicInvoke(commandObject, jsonReader);
+				commandReader.DynamicInvoke(commandObject, jsonReader);
 				
 				
 				if(commandObject.dataclass != null)
 				{
-					commandObject.dataclass.command = userPackage.command;
-					commandObject.dataclass.command_name = userPackage.command_name;
-					commandObject.dataclass.error_code = userPackage.error_code;
+					commandObject.dataclass.command = dataPackage.command;
+					commandObject.dataclass.command_name = dataPackage.command_name;
+					commandObject.dataclass.error_code = dataPackage.error_code;
 				}
 			
 				processCommand(commandObject);
@@ -408,10 +408,10 @@ public class ConnectionManager : MonoBase
 		}
 		else
 		{
-			PlayerProfile pp = DisplayManager.instance.tableUI.getProfile(userInfoChangeCmd.user.userId);
-			if(pp != null)
+			PlayerProfile playerProfile = DisplayManager.instance.tableUI.getProfile(userInfoChangeCmd.user.userId);
+			if(playerProfile != null)
 			{
-				pp.UpdateUserData(userInfoChangeCmd.user);
+				playerProfile.UpdateUserData(userInfoChangeCmd.user);
 			}
 
 			if(DisplayManager.instance.gameStartPopup != null)
@@ -450,11 +450,11 @@ public class ConnectionManager : MonoBase
 			if (NGUITools.GetActive(DisplayManager.instance.tableUI.gameObject))
 				DisplayManager.instance.tableUI.playingEnabled = DisplayManager.instance.tableUI.playingEnabled;
 
-			BoosterPacketData boosterData = DataManager.instance.GetBoosterPacket (buyBoosterCmdIn.packetId);
-			if (boosterData.priceType == "TYPE_COIN") {
-				DataManager.instance.SetMyUserChips(DataManager.instance.myUserData.chips - boosterData.price);
+			BoosterPacketData boosterPacket = DataManager.instance.GetBoosterPacket (buyBoosterCmdIn.packetId);
+			if (boosterPacket.priceType == "TYPE_COIN") {
+				DataManager.instance.SetMyUserChips(DataManager.instance.myUserData.chips - boosterPacket.price);
 			} else {
-				DataManager.instance.SetMyUserMoney(DataManager.instance.myUserData.money - boosterData.price);
+				DataManager.instance.SetMyUserMoney(DataManager.instance.myUserData.money - boosterPacket.price);
 			}
 		}
 	}

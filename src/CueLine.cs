@@ -40,15 +40,15 @@ public class CueLine: MonoBehaviour
 	/// </summary>
 	private GameObject ballShadow {
 		get {
-			bool inValidBall = colliderBall != null && Game.game.TurnData.ballType != BallType.NOT_SELECTED;
-			if (inValidBall)
+			bool invalidBall = colliderBall != null && Game.game.TurnData.ballType != BallType.NOT_SELECTED;
+			if (invalidBall)
 			{
 				BallBase ballBase = colliderBall.GetComponent<BallBase>();
-				inValidBall = (!Game.game.TurnData.hitToBlack && ballBase.type != Game.game.TurnData.ballType) || (Game.game.TurnData.hitToBlack && ballBase.ballId != 8);
+				invalidBall = (!Game.game.TurnData.hitToBlack && ballBase.type != Game.game.TurnData.ballType) || (Game.game.TurnData.hitToBlack && ballBase.ballId != 8);
 			}
-			notValidBall.SetActive(inValidBall);
-			validBall.SetActive(!inValidBall);
-			return inValidBall ? notValidBall : validBall;
+			notValidBall.SetActive(invalidBall);
+			validBall.SetActive(!invalidBall);
+			return invalidBall ? notValidBall : validBall;
 		}
 	}
 	
@@ -242,8 +242,8 @@ public class CueLine: MonoBehaviour
 			// The struck ball moves along the line of centres, so the shot direction is projected
 			// onto that line. A head-on shot gives length 1 and a thin cut gives close to 0.
 			Vector3 projectionDir = Vector3.Project(predictedReboundDir.normalized, (colliderBall.transform.position - hitPoint).normalized);
-			Vector3 v = (projectionDir * (boosterExtend ? 3f : defaultProjectionLineSize)) + colliderBall.transform.position;
-			lineBall.SetPosition(1, getVectorForLineRenderer(v));
+			Vector3 ballLineEnd = (projectionDir * (boosterExtend ? 3f : defaultProjectionLineSize)) + colliderBall.transform.position;
+			lineBall.SetPosition(1, getVectorForLineRenderer(ballLineEnd));
 			
 			lineWhiteBall.enabled = true;
 			lineWhiteBall.SetPosition(0, getVectorForLineRenderer(hitSpehereCenter));

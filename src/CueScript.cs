@@ -33,11 +33,11 @@ public class CueScript : MonoBehaviour {
 			// magnitude 2 puts it 6 units behind the ball. Set the direction first, since this
 			// reads stillCuePosition.
 			Vector3 ballPos = whiteBall.transform.position;
-			Vector3 va = (stillCuePosition - ballPos).normalized;
-			Vector3 vr = va * value * 3f;
-			vr = vr + ballPos;
-			vr = vr.set(ballPos.y,float.MaxValue,float.MaxValue);
-			transform.position = vr;
+			Vector3 backDirection = (stillCuePosition - ballPos).normalized;
+			Vector3 cuePosition = backDirection * value * 3f;
+			cuePosition = cuePosition + ballPos;
+			cuePosition = cuePosition.set(ballPos.y,float.MaxValue,float.MaxValue);
+			transform.position = cuePosition;
 			_magnitude = value;
 		}
 	}
@@ -123,11 +123,11 @@ public class CueScript : MonoBehaviour {
 	
 	public void ChangeCueSprite(string cueId)
 	{
-		foreach (Sprite pic in cueIcons)
+		foreach (Sprite cueIcon in cueIcons)
 		{
-			if (pic.name == cueId)
+			if (cueIcon.name == cueId)
 			{
-				bigCue.gameObject.GetComponent<SpriteRenderer>().sprite = pic;
+				bigCue.gameObject.GetComponent<SpriteRenderer>().sprite = cueIcon;
 			
 				break;
 			}

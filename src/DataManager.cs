@@ -555,12 +555,12 @@ public class DataManager : MonoBase
                 // instance.secret.
                 secret = deserialized["hash"] as string;
 
-                long tmpTime = StorageUtil.GetFbInfoTime(FB.UserId);
+                long storedFbInfoTime = StorageUtil.GetFbInfoTime(FB.UserId);
                 System.DateTime time = System.DateTime.UtcNow;
                 // Ticks count 100 ns units from year one, so this is whole seconds on that same
                 // scale, compared with the stored value as seconds.
                 long timeStamp = time.Ticks / System.TimeSpan.TicksPerSecond;
-                long deltatime = timeStamp - tmpTime;
+                long deltatime = timeStamp - storedFbInfoTime;
 
                 // 2 * 24 * 3600 = 172800 seconds, i.e. two days. A stored time newer than that
                 // logs in straight away; an older or absent one fetches the Facebook info first.

@@ -18,8 +18,8 @@ public class DisplayManager : MonoBase
         base.Awake();
         instance = this;
         UnityEngine.Screen.sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
-        float resolution = 1f * UnityEngine.Screen.width / UnityEngine.Screen.height;
-        isWideResolution = (resolution >= ratioLimit);
+        float aspectRatio = 1f * UnityEngine.Screen.width / UnityEngine.Screen.height;
+        isWideResolution = (aspectRatio >= ratioLimit);
     }
     void Start()
     {
@@ -277,12 +277,12 @@ public class DisplayManager : MonoBase
     {
         settingsPanel = ShowPopup("SettingsPanel", false).GetComponent<SettingsPanel>();
 
-        UIWidget w = settingsPanel.GetComponent<UIWidget>();
-        w.SetAnchor(instance.uIRoot.transform);
-        w.leftAnchor.Set(1f, -395f);
-        w.rightAnchor.Set(1f, -295f);
-        w.topAnchor.Set(1f, -583f);
-        w.bottomAnchor.Set(1f, -483f);
+        UIWidget widget = settingsPanel.GetComponent<UIWidget>();
+        widget.SetAnchor(instance.uIRoot.transform);
+        widget.leftAnchor.Set(1f, -395f);
+        widget.rightAnchor.Set(1f, -295f);
+        widget.topAnchor.Set(1f, -583f);
+        widget.bottomAnchor.Set(1f, -483f);
     }
     public SettingsPanel settingsPanel;
 
@@ -296,12 +296,12 @@ public class DisplayManager : MonoBase
     {
         chatPanel = ShowPopup("ChatPanel", false).GetComponent<ChatPanel>();
 
-        UIWidget w = chatPanel.GetComponent<UIWidget>();
-        w.SetAnchor(instance.uIRoot.transform);
-        w.leftAnchor.Set(0.5f, -123f - 10f);
-        w.rightAnchor.Set(0.5f, -23f - 10f);
-        w.topAnchor.Set(1f, -584f);
-        w.bottomAnchor.Set(1f, -484f);
+        UIWidget widget = chatPanel.GetComponent<UIWidget>();
+        widget.SetAnchor(instance.uIRoot.transform);
+        widget.leftAnchor.Set(0.5f, -123f - 10f);
+        widget.rightAnchor.Set(0.5f, -23f - 10f);
+        widget.topAnchor.Set(1f, -584f);
+        widget.bottomAnchor.Set(1f, -484f);
     }
     public ChatPanel chatPanel;
 

@@ -114,54 +114,54 @@ public class FacebookUtils
 			
 			Dictionary<string, object> dict = new JsonReader(result.Text).Deserialize<Dictionary<string, object>>();
 			
-			FacebookData fb = new FacebookData();
+			FacebookData facebookData = new FacebookData();
 			
 			if (dict.ContainsKey("friends"))
 			{
 				var fb_friends = dict["friends"] as Dictionary<string, object>;
 				// The query caps friends at 200, so this array holds at most 200 entries.
-				fb.installedFriends =  fb_friends["data"] as object[];
+				facebookData.installedFriends =  fb_friends["data"] as object[];
 			}
 			else
 			{
-				fb.installedFriends = new object[0];
+				facebookData.installedFriends = new object[0];
 			}
 			
-			fb.notInstalledFriends = new object[0];
+			facebookData.notInstalledFriends = new object[0];
 			// first_name, last_name, name and id are indexed without a check, so a response
 			// lacking any of them throws. Gender and locale fall back to defaults instead.
-			fb.firstName = dict["first_name"] as string;
-			fb.lastName = dict["last_name"] as string;
+			facebookData.firstName = dict["first_name"] as string;
+			facebookData.lastName = dict["last_name"] as string;
 
 			if (dict.ContainsKey("gender"))
 			{
-				fb.sex = dict["gender"] as string;
+				facebookData.sex = dict["gender"] as string;
 			}
           	else
             {
-              	fb.sex = string.Empty;
+              	facebookData.sex = string.Empty;
             }
 
-			fb.birthDate = string.Empty;
+			facebookData.birthDate = string.Empty;
 
 			if (dict.ContainsKey("locale"))
 			{
-				fb.locale = dict["locale"] as string;
+				facebookData.locale = dict["locale"] as string;
 			}
 			else
 			{
-				fb.locale = "en_US";
+				facebookData.locale = "en_US";
 			}
 			
-			fb.email = string.Empty;
+			facebookData.email = string.Empty;
 			
-          	LoginCmdOut loginCmd = new LoginCmdOut( dict["name"].ToString(), dict["id"].ToString(), DataManager.instance.secret, string.Empty, SystemInfo.deviceUniqueIdentifier, string.Empty, fb,1, FB.AccessToken);
+          	LoginCmdOut loginCmd = new LoginCmdOut( dict["name"].ToString(), dict["id"].ToString(), DataManager.instance.secret, string.Empty, SystemInfo.deviceUniqueIdentifier, string.Empty, facebookData,1, FB.AccessToken);
             ConnectionManager.Send(loginCmd,false,true);
-			DateTime myDate = DateTime.UtcNow;
+			DateTime now = DateTime.UtcNow;
 			// Ticks are 100-nanosecond units counted from 0001-01-01, so dividing by 10,000,000
 			// gives whole seconds from that date, not from 1970.
-			long epochInSeconds = myDate.Ticks / 10000000;
-			StorageUtil.SetFbInfoTime(dict["id"].ToString(), epochInSeconds);
+			long nowInSeconds = now.Ticks / 10000000;
+			StorageUtil.SetFbInfoTime(dict["id"].ToString(), nowInSeconds);
 		}
 	}
 	#endregion
@@ -181,8 +181,8 @@ public class FacebookUtils
 	
 	public static void SendTimelinePost(long chips,long money)
 	{
-		Dictionary<string, string[]> dictionary = null;
-		FB.Feed(string.Empty, "https://apps.facebook.com/poolplus/", "Pool Plus", Localization.Get("Facebook.linkDescription"), string.Format(Localization.Get("Facebook.linkCaption"),chips,money), "https://poolplus.example/assets/images/poolplus.png?v=1", string.Empty, string.Empty, string.Empty, string.Empty, dictionary, TimelinePostCallback);
+		Dictionary<string, string[]> properties = null;
+		FB.Feed(string.Empty, "https://apps.facebook.com/poolplus/", "Pool Plus", Localization.Get("Facebook.linkDescription"), string.Format(Localization.Get("Facebook.linkCaption"),chips,money), "https://poolplus.example/assets/images/poolplus.png?v=1", string.Empty, string.Empty, string.Empty, string.Empty, properties, TimelinePostCallback);
       	// The lobby stays hidden while the feed dialog is open. TimelinePostCallback shows it
       	// again on both success and error.
       	DisplayManager.instance.HideLobby();

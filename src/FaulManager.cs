@@ -103,8 +103,8 @@ public class FaulManager {
 		int numBandCollisions = 0;
 		for (int i = 1; i < ballsOnTable.Length; i++)
 		{
-			var b = ballsOnTable[i];
-			if (hasCollidedToBand(b))
+			var ball = ballsOnTable[i];
+			if (hasCollidedToBand(ball))
 			{
 				numBandCollisions++;
 				if (numBandCollisions > 3)
@@ -116,9 +116,9 @@ public class FaulManager {
 	
 	private bool hasAnyBallCollidedToBand()
 	{
-		foreach (var b in ballsOnTable)
+		foreach (var ball in ballsOnTable)
 		{
-			if (hasCollidedToBand(b))
+			if (hasCollidedToBand(ball))
 				return true;
 		}
 		return false;

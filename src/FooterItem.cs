@@ -14,8 +14,8 @@ public class FooterItem : MonoBase
 
 	private void createProfilePicture()
 	{
-		GameObject gameObject = NGUITools.AddChild(this.picturePlace, DisplayManager.GetPrefab("ngui/components/ProfilePicture", false));
-		this.profilePicture = gameObject.GetComponent<ProfilePicture>();
+		GameObject profilePictureClone = NGUITools.AddChild(this.picturePlace, DisplayManager.GetPrefab("ngui/components/ProfilePicture", false));
+		this.profilePicture = profilePictureClone.GetComponent<ProfilePicture>();
 	}
 
 	public void UpdateData(FooterItemData footerItemData)

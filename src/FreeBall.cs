@@ -139,19 +139,19 @@ public class FreeBall: MonoBase
 		{
 			hand.SetActive(true);
 			
-			Vector3 v = VectorUtil.inputMousePosition;
+			Vector3 mousePosition = VectorUtil.inputMousePosition;
 			
 			
 			
 			if (hitType == HitType.BALL_HAND || hitType == HitType.OPENING)
 			{
-				if (isTablePlaneUnderneath(v))
+				if (isTablePlaneUnderneath(mousePosition))
 				{
-					if (hitType == HitType.OPENING && v.x > openingLineX) {
-						v.x = openingLineX;
+					if (hitType == HitType.OPENING && mousePosition.x > openingLineX) {
+						mousePosition.x = openingLineX;
 					}
 					// Moves the dragged point down to ball height.
-					transform.position = v.add(-2);
+					transform.position = mousePosition.add(-2);
 					GetComponent<BallScript>().ballEffects.transform.position = transform.position;
 					hand.transform.position = transform.position.add(radius + 0.1f);
 				}
@@ -172,9 +172,9 @@ public class FreeBall: MonoBase
 	
 	void setHoleTriggerCollidersTriggered(bool isTrigger)
 	{
-		foreach (var bc in holeTriggers)
+		foreach (var holeTrigger in holeTriggers)
 		{
-			bc.isTrigger = isTrigger;
+			holeTrigger.isTrigger = isTrigger;
 		}
 	}
 	

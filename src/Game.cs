@@ -182,22 +182,22 @@ public class Game : EventDispatcher
 			return;
 		}
 		List<BallPositionData> missmatch = new List<BallPositionData>();
-		BallPositionData cPosition;
+		BallPositionData serverPosition;
 		string diff = string.Empty;
 		foreach(BallPositionData ball in table.ballPositions) {
-			cPosition = cmd.ballPositions.Find(
+			serverPosition = cmd.ballPositions.Find(
 				delegate (BallPositionData b) {
 					return b.ballId == ball.ballId;
 				}
 			);
-			if(cPosition == null) {
+			if(serverPosition == null) {
 				// The cue ball missing after a WHITE_BALL_IN foul is expected, so it is not
 				// logged.
 				if(!(ball.ballId == 0 && cmd.faulType == FaulType.WHITE_BALL_IN)) {
 					Log.w("compareBallPositionsForDebug: Ball not on table for simulation:"+ball);
 				}
-			} else if(Mathf.Abs(cPosition.x - ball.x) > 0.5f || Mathf.Abs(cPosition.z - ball.z) > 0.5f) {
-				diff += "\n"+ball+" "+cPosition;
+			} else if(Mathf.Abs(serverPosition.x - ball.x) > 0.5f || Mathf.Abs(serverPosition.z - ball.z) > 0.5f) {
+				diff += "\n"+ball+" "+serverPosition;
 			}
 		}
 		if(diff != string.Empty) {

@@ -36,9 +36,9 @@ public class ObjectPool<T>
 	
 	void moveFreeObjects()
 	{
-		List<T> objInUse = busyObjects.FindAll(delegate(T o) { return checkIsFree(o); });
+		List<T> releasedObjects = busyObjects.FindAll(delegate(T o) { return checkIsFree(o); });
 		
-		foreach (T curObj in objInUse)
+		foreach (T curObj in releasedObjects)
 		{
 			busyObjects.Remove(curObj);
 			

@@ -82,15 +82,15 @@ public class OfflineManager
 
     void OnEndTurnCmd(DataClass cmd)
     {
-        EndTurnCmd et = (EndTurnCmd)cmd;
+        EndTurnCmd endTurnCmd = (EndTurnCmd)cmd;
         HitType hitType = HitType.NORMAL;
         FaulType faulType = FaulType.NO_FAUL;
-        for (int i = 0; i < et.inBalls.Count; i++)
+        for (int i = 0; i < endTurnCmd.inBalls.Count; i++)
         {
             // Ball 0 is excluded, so the cue ball never counts toward the total.
-            if (et.inBalls[i].ballId != 0)
+            if (endTurnCmd.inBalls[i].ballId != 0)
             {
-                inBalls.Add(et.inBalls[i].ballId);
+                inBalls.Add(endTurnCmd.inBalls[i].ballId);
             }
         }
 
@@ -102,7 +102,7 @@ public class OfflineManager
         }
 
         // Only this foul is recognised; every other shot result gives a normal turn with no foul.
-        if (et.faulType == (int)FaulType.WHITE_BALL_IN)
+        if (endTurnCmd.faulType == (int)FaulType.WHITE_BALL_IN)
         {
             hitType = HitType.BALL_HAND;
             faulType = FaulType.WHITE_BALL_IN;
@@ -113,7 +113,7 @@ public class OfflineManager
             faulType = FaulType.NO_FAUL;
         }
 
-        changeTurn(hitType, faulType, et.ballPositions);
+        changeTurn(hitType, faulType, endTurnCmd.ballPositions);
     }
 
     List<int> inBalls;
@@ -166,21 +166,21 @@ public class OfflineManager
 
     void createTable()
     {
-        JoinTableCmdIn ji = new JoinTableCmdIn();
-        ji.tableInfo = new TableData();
-        ji.tableInfo.bet = DisplayManager.instance.lobby.currentRoomData.bet;
+        JoinTableCmdIn joinTableCmd = new JoinTableCmdIn();
+        joinTableCmd.tableInfo = new TableData();
+        joinTableCmd.tableInfo.bet = DisplayManager.instance.lobby.currentRoomData.bet;
         // Table id and time are both set to 0 in one chained assignment.
-        ji.tableInfo.tableId = ji.tableInfo.time = 0;
+        joinTableCmd.tableInfo.tableId = joinTableCmd.tableInfo.time = 0;
         // The second seat is a placeholder user with id "2" and a localized waiting name.
-        ji.players = new UserData[2] { DataManager.instance.myUserData, new UserData() };
-        ji.players[1].userId = "2";
-        ji.players[1].userName = Localization.Get("PlayerProfile.Waiting");
-        ji.roomId = DisplayManager.instance.lobby.currentRoomData.roomId;
-        ji.scores = new ScoreData[2] { new ScoreData(), new ScoreData() };
-        ji.scores[0].userId = "1";
-        ji.scores[0].score = ji.scores[1].score = 0;
-        ji.scores[1].userId = "2";
-        processCommand(ji);
+        joinTableCmd.players = new UserData[2] { DataManager.instance.myUserData, new UserData() };
+        joinTableCmd.players[1].userId = "2";
+        joinTableCmd.players[1].userName = Localization.Get("PlayerProfile.Waiting");
+        joinTableCmd.roomId = DisplayManager.instance.lobby.currentRoomData.roomId;
+        joinTableCmd.scores = new ScoreData[2] { new ScoreData(), new ScoreData() };
+        joinTableCmd.scores[0].userId = "1";
+        joinTableCmd.scores[0].score = joinTableCmd.scores[1].score = 0;
+        joinTableCmd.scores[1].userId = "2";
+        processCommand(joinTableCmd);
     }
 
     /// <summary>
@@ -189,8 +189,8 @@ public class OfflineManager
     /// </summary>
     public void processCommand(DataClass cmd)
     {
-        CommandObject cObj = new CommandObject(cmd.command);
-        cObj.dataclass = cmd;
-        ConnectionManager.instance.processCommand(cObj);
+        CommandObject commandObject = new CommandObject(cmd.command);
+        commandObject.dataclass = cmd;
+        ConnectionManager.instance.processCommand(commandObject);
     }
 }

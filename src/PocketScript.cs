@@ -8,8 +8,8 @@ public class PocketScript : MonoBase {
 	{
 		// Pairs with a HoleTrigger by the last character of the name, so there can only be
 		// single-digit ids.
-		string x = name.Substring(name.Length - 1);
-		holeTrigger = GameObject.Find("HoleTrigger" + x).GetComponent<HoleTrigger>();
+		string holeNumber = name.Substring(name.Length - 1);
+		holeTrigger = GameObject.Find("HoleTrigger" + holeNumber).GetComponent<HoleTrigger>();
 	}
 	
 	private void OnCollisionEnter(Collision collisionInfo) {

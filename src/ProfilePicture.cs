@@ -3,32 +3,32 @@ using UnityEngine;
 
 public class ProfilePicture : MonoBase
 {
-	private UITexture sprite;
+	private UITexture uiTexture;
 	public string userId;
 	
 	public void CallImage(string userId)
 	{
 		// The texture is fetched lazily; without a UITexture the call does nothing.
-		if (sprite == null)
+		if (uiTexture == null)
 		{
-			sprite = GetComponent<UITexture>();
+			uiTexture = GetComponent<UITexture>();
 			
-			if (sprite == null) 
+			if (uiTexture == null) 
 			{
 				return;
 			}
 		}
 		
-		transform.FindChild("BackGround").GetComponent<UISprite>().depth = sprite.depth;
+		transform.FindChild("BackGround").GetComponent<UISprite>().depth = uiTexture.depth;
 		
 		// The same id again does not reload; a new id clears the old picture first.
 		if (this.userId != userId)
 		{
 			this.userId = userId;
 			// The old picture is freed, not only dropped.
-			if (sprite.mainTexture != null)
-				Destroy(sprite.mainTexture);
-			sprite.mainTexture = null;
+			if (uiTexture.mainTexture != null)
+				Destroy(uiTexture.mainTexture);
+			uiTexture.mainTexture = null;
 			
 			// Coroutines need an active object; the id is still stored here either way.
 			if (NGUITools.GetActive(gameObject))
@@ -40,33 +40,33 @@ public class ProfilePicture : MonoBase
 	
 	IEnumerator LoadImage(string imageUrl)
 	{
-		var url = new WWW(imageUrl);
-		yield return url;
-		if (url.bytesDownloaded != 978 && url.error == null)
+		var request = new WWW(imageUrl);
+		yield return request;
+		if (request.bytesDownloaded != 978 && request.error == null)
 		{
-		    // Each read of url.texture makes a new texture, so the size comes from textFb2, which
+		    // Each read of request.texture makes a new texture, so the size comes from picture, which
 		    // LoadImageIntoTexture sizes to the image.
-		    Texture2D textFb2 = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-		    url.LoadImageIntoTexture(textFb2);
-		    float tmpW = textFb2.width;
-		    float tmpH = textFb2.height;
+		    Texture2D picture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+		    request.LoadImageIntoTexture(picture);
+		    float width = picture.width;
+		    float height = picture.height;
 		    // The short side is 100 and the long side is capped at 120: 200x100 becomes 120x100,
 		    // and a square becomes 100x100.
-		    if (tmpW / tmpH > 1)
+		    if (width / height > 1)
 		    {
-		        tmpW = tmpW / tmpH * 100;
-		        tmpW = Mathf.Min(120, tmpW);
-		        tmpH = 100;
+		        width = width / height * 100;
+		        width = Mathf.Min(120, width);
+		        height = 100;
 		    }
 		    else
 		    {
-		        tmpH = tmpH / tmpW * 100;
-		        tmpH = Mathf.Min(120, tmpH);
-		        tmpW = 100;
+		        height = height / width * 100;
+		        height = Mathf.Min(120, height);
+		        width = 100;
 		    }
-		    sprite.width = (int)tmpW;
-		    sprite.height = (int)tmpH;
-		    sprite.mainTexture = textFb2;
+		    uiTexture.width = (int)width;
+		    uiTexture.height = (int)height;
+		    uiTexture.mainTexture = picture;
 		}
 	}
 }

@@ -101,19 +101,19 @@ using UnityEngine;
             DataManager.imageName = time.ToString("HHmmssfff") + ".jpg";
             WWWForm form = new WWWForm();
             form.AddBinaryData("Filedata", screenshotBytes, DataManager.imageName, "image/jpg");
-            WWW w = new WWW(imagePath, form);
-            yield return w;
-            if (!string.IsNullOrEmpty(w.error))
+            WWW upload = new WWW(imagePath, form);
+            yield return upload;
+            if (!string.IsNullOrEmpty(upload.error))
             {
-                Log.w(w.error);
+                Log.w(upload.error);
                 // Send and cancel come back, so the user sees the report was not sent and can retry.
                 NGUITools.SetActive(transform.FindChild("SendButton").gameObject, true);
                 NGUITools.SetActive(transform.FindChild("CancelButton").gameObject, true);
             }
             else
             {
-                Log.p("Finished Uploading Screenshot:", w.text);
-                Log.p(w.url, "/" , DataManager.imageName);
+                Log.p("Finished Uploading Screenshot:", upload.text);
+                Log.p(upload.url, "/" , DataManager.imageName);
                 // The report is sent only after the upload succeeds.
                 DataManager.instance.sendReport(subjectText.text, messageText.text);
             }

@@ -9,12 +9,12 @@ public class ScrollPanel : MonoBase
 	/// </summary>
 	public void GoToItem(string name)
 	{
-		GameObject go = grid.transform.FindChild(name).gameObject;
-		UICenterOnChild scrollView = grid.GetComponent<UICenterOnChild>();
+		GameObject item = grid.transform.FindChild(name).gameObject;
+		UICenterOnChild centerOnChild = grid.GetComponent<UICenterOnChild>();
         
-        if (scrollView != null && scrollView.enabled)
+        if (centerOnChild != null && centerOnChild.enabled)
         {
-            scrollView.CenterOn(go.transform);
+            centerOnChild.CenterOn(item.transform);
         }
 	}
 }

@@ -8,19 +8,19 @@ public class SettingsPopupM : SettingsPopup
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-		UIButton component = base.transform.FindChild("FacebookButton").GetComponent<UIButton>();
-		UIButton component2 = base.transform.FindChild("FacebookLoginButton").GetComponent<UIButton>();
+		UIButton facebookButton = base.transform.FindChild("FacebookButton").GetComponent<UIButton>();
+		UIButton facebookLoginButton = base.transform.FindChild("FacebookLoginButton").GetComponent<UIButton>();
 		// Both buttons start hidden; at most one is shown, logout taking priority over guest
 		// login.
-		NGUITools.SetActive(component.gameObject, false);
-		NGUITools.SetActive(component2.gameObject, false);
+		NGUITools.SetActive(facebookButton.gameObject, false);
+		NGUITools.SetActive(facebookLoginButton.gameObject, false);
 		if (FB.IsInitialized && FB.IsLoggedIn)
 		{
-			NGUITools.SetActive(component.gameObject, true);
+			NGUITools.SetActive(facebookButton.gameObject, true);
 		}
 		else if (DataManager.instance.isGuest)
 		{
-			NGUITools.SetActive(component2.gameObject, true);
+			NGUITools.SetActive(facebookLoginButton.gameObject, true);
 		}
 		this.SetBackgroundAnchorAsRoot("Background");
 		this.SetBackButtonAnchorAsRoot("BackButton");

@@ -61,8 +61,8 @@ public class ShopPopup : Popup
 		}
 		foreach (CueData cueData in DataManager.instance.cues)
 		{
-			ShopCueItem component = NGUITools.AddChild(this.cueGrid.gameObject, DisplayManager.GetPrefab("ngui/components/ShopCueItem", true)).GetComponent<ShopCueItem>();
-			component.UpdateData(cueData);
+			ShopCueItem cueItem = NGUITools.AddChild(this.cueGrid.gameObject, DisplayManager.GetPrefab("ngui/components/ShopCueItem", true)).GetComponent<ShopCueItem>();
+			cueItem.UpdateData(cueData);
 		}
 		this.cueGrid.Reposition();
 	}
@@ -95,10 +95,10 @@ public class ShopPopup : Popup
 		DisplayManager.instance.HideShopPopup();
 	}
 
-	private void OnTabPassiveButtonClicked(GameObject obj)
+	private void OnTabPassiveButtonClicked(GameObject tabButton)
 	{
 		// The tab number is the 17th character of the button name, a single digit from 1 to 4.
-		this.changeTab(int.Parse(obj.name.Substring(16, 1)));
+		this.changeTab(int.Parse(tabButton.name.Substring(16, 1)));
 	}
 
 	/// <summary>

@@ -81,12 +81,12 @@ public class SocketThread : ISocket
 
       onConnectionCompleteDelegate.Invoke ();
       
-      Thread currentThread = new Thread (new ThreadStart (() => {
+      Thread readThread = new Thread (new ThreadStart (() => {
         DoRead ();
       }));
       // The flag is set before Start, so the loop's first check passes.
       ReadEnable = true;
-      currentThread.Start ();
+      readThread.Start ();
     } catch (Exception e) {
       OnConnectionError (e);
     }

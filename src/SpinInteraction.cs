@@ -47,10 +47,10 @@ public class SpinInteraction : Popup{
 				value = 0;
 			if(powerIndicator != null) {
 				// Without the speed booster, full input gives only 75% fill.
-				float tempV = Table.playingCue.speedBooster ? value : value*0.75f;
-				if(tempV != 1)
-					tempV = (int)(tempV * 24)/24f - 24f/1152;
-				powerIndicator.fillAmount = tempV;
+				float fillAmount = Table.playingCue.speedBooster ? value : value*0.75f;
+				if(fillAmount != 1)
+					fillAmount = (int)(fillAmount * 24)/24f - 24f/1152;
+				powerIndicator.fillAmount = fillAmount;
 			}
 		}
 	}

@@ -69,10 +69,10 @@ public class StringUtil
   public static string GetNameString (string name)
   {
     string nameString = string.Empty;
-    string[] s = name.Split (' ');
-    nameString += s[0];
+    string[] words = name.Split (' ');
+    nameString += words[0];
     nameString += " ";
-    nameString += s[s.Length - 1] [0];
+    nameString += words[words.Length - 1] [0];
     nameString += ".";
     return nameString;
   }

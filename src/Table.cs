@@ -112,10 +112,10 @@ public class Table : TableBase {
 	
 	public int maxFixedUpdateCount(){
 		int max = 0;
-		int fucount = 0;
+		int fixedUpdateCount = 0;
 		for(int i = 0; i < 16; ++i){
-			fucount = balls[i].FixedUpdateCount;
-			if(fucount > max) max = fucount;
+			fixedUpdateCount = balls[i].FixedUpdateCount;
+			if(fixedUpdateCount > max) max = fixedUpdateCount;
 		}
 		return max;
 	}

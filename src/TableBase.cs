@@ -37,10 +37,10 @@ public abstract class TableBase : MonoBase {
 		for(int i = 0; i < 16; ++i){
 			balls[i].inHole = refBalls[i].inHole;
 			if(!balls[i].inHole){
-				Vector3 temp = refBalls[i].transform.position;
+				Vector3 position = refBalls[i].transform.position;
 				// Each table keeps its own height, and only x and z are copied.
-				temp.y = balls[i].transform.position.y;
-				balls[i].transform.position = temp;
+				position.y = balls[i].transform.position.y;
+				balls[i].transform.position = position;
 			}
 		}
 	}

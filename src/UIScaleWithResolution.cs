@@ -13,8 +13,8 @@ public class UIScaleWithResolution : MonoBehaviour
 		defaultRatio = defaultWidth / defaultHeight;
 		
 		float ratio = 1.0f * Screen.width / Screen.height;
-		float diff = ratio / defaultRatio;
+		float scale = ratio / defaultRatio;
 
-		gameObject.transform.localScale = new Vector3(diff, diff, diff);
+		gameObject.transform.localScale = new Vector3(scale, scale, scale);
 	}
 }

@@ -112,11 +112,11 @@ public class UserInteraction : MonoBehaviour
 	}
 	
 	private float getAngle() {
-		Vector2 p1 = new Vector2(whiteBall.transform.position.x, whiteBall.transform.position.z);
-		Vector2 p2 = new Vector2(VectorUtil.inputMousePosition.x, VectorUtil.inputMousePosition.z);
-		Vector2 p3 = p1 - p2;
+		Vector2 ballPosition = new Vector2(whiteBall.transform.position.x, whiteBall.transform.position.z);
+		Vector2 mousePosition = new Vector2(VectorUtil.inputMousePosition.x, VectorUtil.inputMousePosition.z);
+		Vector2 mouseToBall = ballPosition - mousePosition;
 		// Uses Atan2(x, z), so 0 degrees points along +z.
-		float rotation = Mathf.Rad2Deg * Mathf.Atan2(p3.x ,p3.y);
+		float rotation = Mathf.Rad2Deg * Mathf.Atan2(mouseToBall.x ,mouseToBall.y);
 		rotation += 90;
 		return rotation;
 	}

@@ -39,17 +39,17 @@ public class WelcomeView : MonoBase
 	public void OnGuestButtonClicked()
 	{
 		this.DisableButtons();
-		string text = StorageUtil.ReadUserId();
+		string storedUserId = StorageUtil.ReadUserId();
 		LoginCmdOut cmd;
 		// With no stored user id the id "0" is sent; otherwise the stored id is reused with this
 		// device's identifier.
-		if (text == string.Empty)
+		if (storedUserId == string.Empty)
 		{
 			cmd = new LoginCmdOut(string.Empty, "0", string.Empty, string.Empty, SystemInfo.deviceUniqueIdentifier, string.Empty, new FacebookData(), 0, string.Empty);
 		}
 		else
 		{
-			cmd = new LoginCmdOut(string.Empty, text, string.Empty, string.Empty, SystemInfo.deviceUniqueIdentifier, string.Empty, new FacebookData(), 0, string.Empty);
+			cmd = new LoginCmdOut(string.Empty, storedUserId, string.Empty, string.Empty, SystemInfo.deviceUniqueIdentifier, string.Empty, new FacebookData(), 0, string.Empty);
 		}
 		ConnectionManager.Send(cmd, false, false);
 	}

@@ -61,13 +61,13 @@ public class WhiteBallScript : MonoBase {
 			if(countFromhitStarted > 0){					
 				// Each step looks ahead one step's travel. If something is within reach, the step
 				// is shortened to land on it, and the stored spin is applied once.
-				float tempCollisionDistance = getCollisionDistance(distancePerFixedUpdate);
-				if(tempCollisionDistance > 0){
+				float collisionDistance = getCollisionDistance(distancePerFixedUpdate);
+				if(collisionDistance > 0){
 					if(torqueToAdd != Vector3.zero){
 						rigidbody.AddTorque(torqueToAdd,ForceMode.VelocityChange);
 						torqueToAdd = Vector3.zero;
 					}
-					distancePerFixedUpdate = tempCollisionDistance;
+					distancePerFixedUpdate = collisionDistance;
 					if(BallBase.FastFixedUpdateFactor > BallBase.FastFixedUpdateFactorMax) {
 						BallBase.FastFixedUpdateFactor = BallBase.FastFixedUpdateFactorMax;
 						Time.fixedDeltaTime = BallBase.FastFixedDeltaTime;
@@ -78,16 +78,16 @@ public class WhiteBallScript : MonoBase {
 					}
 				}
 				else 
-					tempCollisionDistance = 0.5f;
+					collisionDistance = 0.5f;
 			}
 		}
 	}
 	
 	private float getCollisionDistance(float rayDistance){
-		Vector3 tempVelocity = velocity.normalized;
-		Ray tempRay = new Ray(transform.position, tempVelocity);
+		Vector3 moveDirection = velocity.normalized;
+		Ray ray = new Ray(transform.position, moveDirection);
 		RaycastHit hit = new RaycastHit();
-		if(Physics.SphereCast(tempRay, BallBase.RADIUS, out hit, rayDistance, layerMask)){
+		if(Physics.SphereCast(ray, BallBase.RADIUS, out hit, rayDistance, layerMask)){
 			return hit.distance;
 		}
 		return 0;
