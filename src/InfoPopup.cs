@@ -19,13 +19,13 @@ using UnityEngine;
 
         protected void Awake()
         {
-            // Children are found by a full path built from the object's name, so the name must be
-            // unique in the scene and the children must keep these names.
-            label = GameObject.Find(name + "/StaticInfoText").GetComponent<UILabel>();
-            title = GameObject.Find(name + "/TitleText").GetComponent<UILabel>();
-            okButton = GameObject.Find(name + "/OkButton").GetComponent<UIButton>();
-            yesButton = GameObject.Find(name + "/YesButton").GetComponent<UIButton>();
-            noButton = GameObject.Find(name + "/NoButton").GetComponent<UIButton>();
+            // Children are found under this popup's own transform, so a popup that is still being
+            // destroyed is never used; the children must keep these names.
+            label = transform.FindChild("StaticInfoText").GetComponent<UILabel>();
+            title = transform.FindChild("TitleText").GetComponent<UILabel>();
+            okButton = transform.FindChild("OkButton").GetComponent<UIButton>();
+            yesButton = transform.FindChild("YesButton").GetComponent<UIButton>();
+            noButton = transform.FindChild("NoButton").GetComponent<UIButton>();
         }
 
         public void init(string text, ButtonType type, string title = "", OnUserAction onUserAction = null)

@@ -171,12 +171,12 @@ public class SettingsTests : ClientTest
 		Until(() => DisplayManager.instance.infoPopup != null);
 		Assert.Equal("The server will restart in 5 minutes.", Label(Info + "/StaticInfoText"));
 		Assert.Equal("Server restart", Label(Info + "/TitleText"));
-		Host.Click(Info + "/OkButton");
+		InfoPopup restartPopup = DisplayManager.instance.infoPopup;
+		server.Operator("notice http://example.com/news Big update today"); // arrives over the open restart notice
+		Until(() => DisplayManager.instance.infoPopup != restartPopup);
 		Host.Frame();
-		Assert.Null(DisplayManager.instance.infoPopup);
-		server.Operator("notice http://example.com/news Big update today");
-		Until(() => DisplayManager.instance.infoPopup != null);
 		Assert.Equal("Big update today", Label(Info + "/StaticInfoText"));
+		Assert.Equal("Notice", Label(Info + "/TitleText"));
 		Assert.Equal("Open", Label(Info + "/OkButton/Label"));
 		Host.Click(Info + "/OkButton");
 		Assert.Equal("http://example.com/news", Application.lastURL);
