@@ -29,6 +29,8 @@ public class SocketThread : ISocket
   private int messageBufferCounter = 0;
   
   private TcpClient connection;
+  // Set by Close; unlike ReadEnable it belongs to this connection alone.
+  private bool closed = false;
   private NetworkStream stream;
   private StreamWriter streamWriter;
   
@@ -104,7 +106,7 @@ public class SocketThread : ISocket
           // Close did.
           readSize = stream.Read (mainBuffer, 0, READ_BUFFER_SIZE);
           if( readSize < 1) {
-            if (ReadEnable)
+            if (!closed)
               OnDisconnect();
             return;
           }
@@ -137,7 +139,7 @@ public class SocketThread : ISocket
       }
     } catch (Exception e) {
       // A read ended by Close is no connection error either.
-      if (ReadEnable)
+      if (!closed)
         OnConnectionError (e);
     }
   }
@@ -151,6 +153,7 @@ public class SocketThread : ISocket
   }
   public void Close ()
   {
+    closed = true;
     ReadEnable = false;
     if (stream != null)
       stream.Close ();
