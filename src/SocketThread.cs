@@ -106,8 +106,7 @@ public class SocketThread : ISocket
           // Close did.
           readSize = stream.Read (mainBuffer, 0, READ_BUFFER_SIZE);
           if( readSize < 1) {
-            if (!closed)
-              OnDisconnect();
+            OnDisconnect();
             return;
           }
           
@@ -138,9 +137,7 @@ public class SocketThread : ISocket
         }
       }
     } catch (Exception e) {
-      // A read ended by Close is no connection error either.
-      if (!closed)
-        OnConnectionError (e);
+      OnConnectionError (e);
     }
   }
   
@@ -154,26 +151,33 @@ public class SocketThread : ISocket
   public void Close ()
   {
     closed = true;
-    ReadEnable = false;
     if (stream != null)
       stream.Close ();
     if (connection != null)
       connection.Close ();
+    ReadEnable = false;
     Log.p ("Socket Closed...");
   }
 
   
   /// <summary>
   /// This only raises the popup flag and stops reading. The socket itself stays open until Close.
+  /// A read ended by this connection's own Close is no lost connection, and leaves ReadEnable,
+  /// which a newer connection may have set, alone.
   /// </summary>
   private void OnDisconnect ()
   {
+    if (closed)
+      return;
     Log.p ("Disconnect...");
     ConnectionManager.showDisconnectPopup = true;
     ReadEnable = false;
   }
   private void OnConnectionError (Exception e)
   {
+    // A read or connect ended by Close is no connection error either.
+    if (closed)
+      return;
     ConnectionManager.showDisconnectPopup = true;
     ReadEnable = false;
     Log.p ("Connection Error...\n" + e.ToString ());
